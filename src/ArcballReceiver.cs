@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class ArcballReceiver : MonoBehaviour {
+
+	public bool bUseParentRotationAxis;
+	public Vector3 MovementAxis = Vector3.up;
+	public float MovementSpeed = 1.0f;
+	
+	/// <summary>
+	/// AngularSpeed is taken as radians per frame and converted to degrees for Rotate. The object
+	/// also slides along the axis by MovementSpeed times that signed speed.
+	/// </summary>
+	public void HandleArcballRotation(Vector3 RotationAxis, float AngularSpeed) {
+		if (bUseParentRotationAxis && transform.parent)
+	    {
+	      MovementAxis = transform.parent.transform.up;
+	    }
+	    else
+	    {
+	      MovementAxis = RotationAxis;
+	    }
+	
+		transform.Rotate(MovementAxis, Mathf.Rad2Deg*AngularSpeed, Space.World); 
+	    transform.position += MovementAxis * MovementSpeed * AngularSpeed;
+	  }
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class NormalizeSplineMaterialTiling : MonoBehaviour
+{
+    private Spline _spline;
+    public Renderer matRenderer;
+    public int materialIndex = 0;
+    public bool useSharedMaterial = false;
+    public float tileInterval = 1.0f;
+    
+    void Start()
+    {
+        _spline = transform.parent.GetComponent<Spline>();
+        // Only the horizontal tiling changes; the vertical scale is kept as it is.
+        Vector2 offset = GetMaterial(0).mainTextureScale;
+        // One tile per tileInterval of spline length, for example a length of 12 with an interval
+        // of 2 gives an x scale of 6. The parent transform must carry the Spline.
+        GetMaterial(0).mainTextureScale = new Vector2(_spline.Length / tileInterval, offset.y);
+    }
+
+    private Material GetMaterial(int index)
+    {
+        Material mat;
+        mat = matRenderer.sharedMaterials[index];
+        // Reading .materials gives this renderer its own instances, so the change does not reach
+        // other objects that share the material.
+        if (!useSharedMaterial)
+            mat = matRenderer.materials[index];
+        return mat;
+    }
+}

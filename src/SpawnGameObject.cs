@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class SpawnGameObject : CleanUpTrigger
+{
+    public GameObject spawnObject; // the game object we want to spawn
+    private GameObject clonedObject;
+	
+	void Start()
+	{
+		// The spawned copy lives as long as the trigger; clean-up only turns off its emission and
+		// leaves it in place.
+		GameObject spawnedObject = (Instantiate(spawnObject, transform.position, transform.rotation)) as GameObject;	
+		spawnedObject.transform.parent = transform;
+        spawnedObject.transform.localPosition = spawnObject.transform.localPosition;
+        spawnedObject.transform.localRotation = spawnObject.transform.localRotation;
+        
+        clonedObject = spawnedObject;
+	}
+    
+    public override void TriggerCleanUp()
+    {
+        base.TriggerCleanUp();
+        // Only the first particle system found in the copy is stopped.
+        ParticleSystem particle_sys = clonedObject.GetComponentInChildren<ParticleSystem>();
+        if(particle_sys != null)  // turn the particles off of the object
+        {
+            particle_sys.enableEmission = false;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+/// <summary>
+/// Has no behaviour.
+/// </summary>
+public class SunBeams : MonoBehaviour
+{
+}

@@ -1,0 +1,98 @@
+using UnityEngine;
+
+/// <summary>
+/// Accepts waste pellets into the placed plant without replacing it as the held Item.
+/// </summary>
+public class WasteToEnergyHolder : ItemHolder
+{
+
+    private WastePellet _wasteItem;
+
+    public override void StartItemInteract( Player PlayerInst )
+    {
+
+        _wasteItem = GetWastePelletFromPlayer( PlayerInst );
+
+        if ( Item != null && _wasteItem != null )
+        {
+            WasteToEnergyPower powerSource = Item.GetComponent<WasteToEnergyPower>();
+
+            // A plant that is already powered takes no more waste.
+            if ( powerSource.IsPowered )
+            {
+                return;
+            }
+
+            WasteToEnergy wasterToEnergyItem = Item.GetComponent<WasteToEnergy>();
+            wasterToEnergyItem.WasteAddedStarted();
+        }
+
+        // The base call can overwrite Item with the pellet, so the plant reference is restored
+        // afterwards.
+        ItemToCarry temp = Item;
+        base.StartItemInteract( PlayerInst );
+        Item = temp;
+
+        // Cleared so that HasItem outside an interaction reports the real state.
+        _wasteItem = null;
+
+    }
+
+
+    public override void PlaceItem( ItemToCarry InItem )
+    {
+        if ( InItem.GetItemType() == ItemToCarry.ItemType.Waste )
+        {
+            WastePellet _waste = InItem as WastePellet;
+            _waste.WasteDeposited();
+
+
+            // Resets the accepted type after a deposit, because HasItem switched it to Waste.
+            PickupItemType = ItemToCarry.ItemType.WasteToEnergy;
+
+            WasteToEnergyPower powerSource = Item.GetComponent<WasteToEnergyPower>();
+            powerSource.AddWaste();
+            
+
+          
+        }
+        else
+        {
+            base.PlaceItem( InItem );
+        }
+
+    }
+
+
+
+
+    /// <summary>
+    /// Returning false while the player holds waste makes the base interaction take the placement
+    /// path with the pellet.
+    /// </summary>
+    public override bool HasItem()
+    {
+        //Special case :( when depositing waste on Waste To Energy we don't want to have the item in our hands so we
+        // lie and say we don't have it.
+        if ( _wasteItem != null && Item != null )
+        {
+            PickupItemType = _wasteItem.GetItemType();
+            _wasteItem.SetDepositAnimation();
+            return false;
+        }
+
+
+        return ( Item != null );
+    }
+
+    
+
+    private WastePellet GetWastePelletFromPlayer( Player player )
+    {
+        Transform temp = player.GetAttachementBone( ItemToCarry.AttachmentBones.RightHand );
+
+        // Only a pellet in the right hand is found.
+        return temp.GetComponentInChildren<WastePellet>();
+    }
+
+}
