@@ -59,7 +59,7 @@ public class BeamEmitter : MonoBehaviour
         {
             beam = Instantiate(BatteryBeamPrefab) as Transform;
         }
-        if (type == ItemToCarry.ItemType.Energy)
+        if (type == ItemToCarry.ItemType.SolarPanel)
         {
             beam = Instantiate(SolarBeamPrefab) as Transform;
         }

@@ -87,11 +87,3 @@ public class CreditsGoToLevel : MovableMenu
         base.OnDestroy();
     }
 }
-
-[System.Serializable]
-public class TextOptions {
-    public string Name;
-    public Font TextFont;
-    public FontStyle TextStyle;
-    public int TextSize;
-}

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 [System.Serializable]
 public class TextOptions
 {
+	public string Name;
 	public Font TextFont;
 	public FontStyle TextStyle = FontStyle.Normal;
 	public int TextSize = 20;

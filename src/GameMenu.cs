@@ -103,7 +103,7 @@ public class GameMenu : MovableMenuWithSliders
 		
 		// Stops the pending fade-out so the title stays visible while paused.
 		StopAllCoroutines();
-		StartCoroutine("FadeInLevelName",0);
+		StartCoroutine("FadeInLevelName",0f);
 		// Hides the next-level button at once (zero duration) while the menu is open.
 		TweenAlpha.Begin(NextLevelButton.gameObject, 0f, 0f);
 
@@ -120,7 +120,7 @@ public class GameMenu : MovableMenuWithSliders
 	private void HidePause()
 	{
 		StopAllCoroutines();
-		StartCoroutine("FadeOutLevelName",0);
+		StartCoroutine("FadeOutLevelName",0f);
 		HideClick();
 		
 		Instigator.SetActive(false);
