@@ -54,21 +54,21 @@ public class Spline : MonoBehaviour
     {
         Refresh();
         if (_points.Length < 2) return _points.Length == 0 ? transform.rotation : _nodes[0].rotation;
-        float u = ToCurve(param);
-        int i; float s;
-        Split(u, out i, out s);
-        Vector3 up = Vector3.Lerp(_ups[i], _ups[i + 1], s);
-        return Quaternion.LookRotation(Direction(u), up.sqrMagnitude < 1e-8f ? Vector3.up : up);
+        int i; float f;
+        BetweenNodes(param, out i, out f);
+        Vector3 up = Vector3.Lerp(_ups[i], _ups[i + 1], f);
+        return Quaternion.LookRotation(Direction(ToCurve(param)), up.sqrMagnitude < 1e-8f ? Vector3.up : up);
     }
 
-    /// <summary>The nodes' customValue, linearly interpolated between the two nodes around param.</summary>
+    /// <summary>The nodes' customValue, linearly interpolated by distance between the two nodes
+    /// around param (halfway along the curve between them gives the mean).</summary>
     public float GetCustomValueOnSpline(float param)
     {
         Refresh();
         if (_values.Length < 2) return _values.Length == 0 ? 0f : _values[0];
-        int i; float s;
-        Split(ToCurve(param), out i, out s);
-        return _values[i] + (_values[i + 1] - _values[i]) * s;
+        int i; float f;
+        BetweenNodes(param, out i, out f);
+        return _values[i] + (_values[i + 1] - _values[i]) * f;
     }
 
     /// <summary>The param in start..end of the curve point closest to pos: the points every step
@@ -198,6 +198,16 @@ public class Spline : MonoBehaviour
         float span = _sampleDist[hi] - _sampleDist[lo];
         float f = span > 0f ? (d - _sampleDist[lo]) / span : 0f;
         return _sampleU[lo] + (_sampleU[hi] - _sampleU[lo]) * f;
+    }
+
+    /// <summary>The node before param and the fraction of the distance to the next node.</summary>
+    void BetweenNodes(float param, out int node, out float f)
+    {
+        float d = Mathf.Clamp01(param) * _length;
+        node = 0;
+        while (node < _points.Length - 2 && _sampleDist[(node + 1) * SamplesPerSegment] <= d) node++;
+        float a = _sampleDist[node * SamplesPerSegment], b = _sampleDist[(node + 1) * SamplesPerSegment];
+        f = b > a ? Mathf.Clamp01((d - a) / (b - a)) : 0f;
     }
 
     void Split(float u, out int segment, out float s)

@@ -55,9 +55,9 @@ namespace UnityEngine
         /// <summary>Set: stand-in-only; the host runs a development build.</summary>
         public static bool isDebugBuild { get; set; } = true;
 
-        public static void Log(object message) { Write(Convert.ToString(message)); }
-        public static void LogWarning(object message) { Write("Warning: " + message); }
-        public static void LogError(object message) { Write("Error: " + message); }
+        public static void Log(object message, Object context = null) { Write(Convert.ToString(message)); }
+        public static void LogWarning(object message, Object context = null) { Write("Warning: " + message); }
+        public static void LogError(object message, Object context = null) { Write("Error: " + message); }
         public static void LogException(Exception e) { Write("Exception: " + e); }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }

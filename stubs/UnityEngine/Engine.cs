@@ -127,6 +127,8 @@ namespace UnityEngine
             Application.loadedLevelName = "";
             Input.Reset();
             Physics.Reset();
+            RenderSettings.Reset();
+            AkSoundEngine.Clear();
         }
 
         /// <summary>Loads a scene at once, as the engine does for the first scene of the build.</summary>
