@@ -4,7 +4,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
     public const string First = "BELMETO_DownloadObb";
     public const string Startup = "BELMETO_Startup";
@@ -126,24 +126,6 @@ public static class Scenes
         Add<Camera>(uiCamera);
         Add<UICamera>(uiCamera);
         BuildMainMenu();
-    }
-
-    // ---- the main menu ----
-
-    public static void BuildMainMenu()
-    {
-        GameObject root = Obj("MainMenuRoot", null, Vector3.zero, "LevelManager");
-        GameObject menuObject = Obj("MainMenu", root);
-        MainMenu menu = Add<MainMenu>(menuObject);
-        menu.Logo = Obj("Logo", root);
-        Add<UISprite>(menu.Logo);
-        menu.Background = Obj("MenuBackground", root);
-        Add<SpriteRenderer>(menu.Background);
-        menu.Sam = Obj("MenuSam", root);
-        menu.UIstuff = Obj("MenuUI", root);
-        menu.MainMenuEvent = Sound(menuObject, "Play_MainMenu");
-        menu.MainMenuExitEvent = Sound(menuObject, "Stop_MainMenu");
-        menu.LevelSelectedSound = Sound(menuObject, "Play_LevelSelected");
     }
 
     // ---- a level: the world with its nodes, a battery to carry and a town to power ----
