@@ -19,6 +19,7 @@ public static partial class Scenes
         Engine.RegisterScene(First, () => Add<DownloadObbExample>(Obj("DownloadObb")));
         Engine.RegisterScene(Startup, BuildStartup);
         Engine.RegisterScene(MainMenuScene, BuildMainMenu);
+        Engine.RegisterScene(SlideShowScene, BuildSlideShow);
         for (int i = 0; i < Levels.Length; i++)
         {
             int index = i;
@@ -185,6 +186,32 @@ public static partial class Scenes
         Add<PlayLevelWinSound>(manager).WinSound = "Play_LevelWin";
         Add<CallCleanUpTriggerInChildren>(root);
 
+        if (index == 0)
+        {
+            // A small tutorial: walk to the battery (the world's turning locked meanwhile), pick it
+            // up, place it on the plug, win.
+            GameObject tutorial = Obj("Tutorial", root);
+            TutorialManager tutorialManager = Add<TutorialManager>(tutorial);
+            AkEvent promptDone = Sound(tutorial, "Play_PromptComplete");
+            T Step<T>(string text) where T : Prompt
+            {
+                T step = Add<T>(tutorial);
+                step.DialogText = text;
+                step.PromptIcons = new List<GameObject>();
+                step.LockInteraction = new List<GameObject>();
+                step.PromptCompletedSound = promptDone;
+                tutorialManager.PromptSequence.Add(step);
+                return step;
+            }
+            MoveToNodePrompt walk = Step<MoveToNodePrompt>("Tap the battery to walk to it");
+            walk.node = batteryNode;
+            walk.LockInteraction.Add(world);
+            walk.Skippable = true;
+            Step<PickupItemPrompt>("Pick up the battery").itemHolder = batteryHolder;
+            Step<PlaceItemPrompt>("Tap the plug to place the battery").itemHolder = plug;
+            Step<WinLevelPrompt>("Power the town");
+        }
+
         GameObject sun = Obj("SunRays", root, new Vector3(0f, 8f, 2f), "SunRays");
         Add<MeshRenderer>(Obj("SunRaysMesh", sun));
 
@@ -260,7 +287,8 @@ public static partial class Scenes
         GameMenu menu = Add<GameMenu>(g);
         menu.LevelNameLabel = Widget<UILabel>(g, "LevelName");
         menu.LevelNumberLabel = Widget<UILabel>(g, "LevelNumber");
-        menu.Instigator = Button(g, "PauseButton", menu, "ShowClick").gameObject;
+        menu.LevelNameLabel.alpha = menu.LevelNumberLabel.alpha = 0f;
+        menu.Instigator = Button(g, "PauseButton", menu, "pauseClick").gameObject;
         menu.Instigator.SetActive(false);
         menu.MusicSlider = Slider(g, "MusicSlider", menu, "UpdateMusic");
         menu.SFXSlider = Slider(g, "SFXSlider", menu, "UpdateSFX");
@@ -282,6 +310,13 @@ public static partial class Scenes
         menu.Pause = Sound(g, "Pause_All");
         menu.UnPause = Sound(g, "Resume_All");
 
+        HouseGrid houses = Add<HouseGrid>(Obj("HouseGrid", g, new Vector3(500f, 300f, 0f)));
+        houses.TurnedOnSprite = new UnityEngine.Sprite("house_on");
+        houses.TurnedOffSprite = new UnityEngine.Sprite("house_off");
+        houses.SamSprite = new UnityEngine.Sprite("find_sam");
+        houses.SpriteSize = new Vector2(64f, 64f);
+        houses.HouseOnSound = Sound(houses.gameObject, "Play_HouseOn");
+
         UIButton next = Button(g, "NextLevelUIButton", null, null);
         AttachNGUItoWorld attach = Add<AttachNGUItoWorld>(next.gameObject);
         attach.UICamera = GameObject.Find("UI Camera").GetComponent<Camera>();
@@ -291,6 +326,8 @@ public static partial class Scenes
         GameObject dialog = Obj("TutorialDialog", g);
         TutorialDialog tutorial = Add<TutorialDialog>(dialog);
         tutorial.FullSizeTextLabel = Widget<UILabel>(dialog, "DialogText");
+        tutorial.DisplaySound = Sound(dialog, "Play_TutorialShow");
+        tutorial.HideSound = Sound(dialog, "Play_TutorialHide");
         dialog.SetActive(false);
         menu.Dialog = tutorial;
     }

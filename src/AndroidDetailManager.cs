@@ -26,16 +26,15 @@ public class AndroidDetailManager
         // Entries with no DetailMode line keep default(GameDetailMode), which is the enum member
         // with numeric value zero. Only entries that set DetailMode explicitly, such as MEDIUM
         // here, differ from that default.
-        array [0].DeviceModel = "Nexus 7";
-        array [0].DeviceName = "Asus Nexus 7 (2012)";
         // Matching is by substring and the first hit wins, so order matters. An earlier entry
-        // whose model string is contained in a later one is found first. For example, "Nexus 7" at
-        // index 0 also occurs inside "asus Nexus 7". Any device string that contains "asus Nexus
-        // 7" stops at index 0 and takes that entry's DetailMode. Put longer, more specific model
-        // strings before the shorter strings they contain.
-        array [1].DeviceModel = "asus Nexus 7";
-        array [1].DeviceName = "Asus Nexus 7 (2013)";
-        array [1].DetailMode = SceneManager.GameDetailMode.MEDIUM;
+        // whose model string is contained in a later one is found first, so "asus Nexus 7" comes
+        // before "Nexus 7", which it contains. Put longer, more specific model strings before the
+        // shorter strings they contain.
+        array [0].DeviceModel = "asus Nexus 7";
+        array [0].DeviceName = "Asus Nexus 7 (2013)";
+        array [0].DetailMode = SceneManager.GameDetailMode.MEDIUM;
+        array [1].DeviceModel = "Nexus 7";
+        array [1].DeviceName = "Asus Nexus 7 (2012)";
         array [2].DeviceModel = "Nexus Player";
         array [2].DeviceName = "Asus Nexus Player";
         array [2].DetailMode = SceneManager.GameDetailMode.MEDIUM;

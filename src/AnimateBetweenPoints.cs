@@ -28,7 +28,7 @@ public class AnimateBetweenPoints : MonoBehaviour
 	/// </summary>
 	void StartTween()
 	{
-		iTween.ValueTo(gameObject, iTween.Hash("from", StartingT, "to", EndingT,"time", AnimateTimeLength, "onupdate", "OnTweenUpdate", "oncomplete", "OnTweenComplete", "easetype", iTween.EaseType.easeOutQuad));
+		iTween.ValueTo(gameObject, iTween.Hash("from", StartingT, "to", EndingT,"time", AnimateTimeLength, "onupdate", "OnTweenUpdate", "oncomplete", "OnTweenComplete", "easetype", EasingType));
 	}
 
 

@@ -28,6 +28,7 @@ public class AnimateOnToggleables : ToggleGlow
     {
         // Stopping any running tween first keeps two sweeps from driving the same index at once.
         iTween.Stop(gameObject);
+        _isOn = true;
         AnimatedOn();
     }
 
@@ -35,6 +36,7 @@ public class AnimateOnToggleables : ToggleGlow
     {
         // clear out tweening if turned off
         iTween.Stop(gameObject);
+        _isOn = false;
         TurnAllOff();
     }
 

@@ -7,8 +7,8 @@ public class ArcballReceiver : MonoBehaviour {
 	public float MovementSpeed = 1.0f;
 	
 	/// <summary>
-	/// AngularSpeed is taken as radians per frame and converted to degrees for Rotate. The object
-	/// also slides along the axis by MovementSpeed times that signed speed.
+	/// AngularSpeed is in degrees per frame, as Rotate takes it. The object also slides along the
+	/// axis by MovementSpeed times that signed speed.
 	/// </summary>
 	public void HandleArcballRotation(Vector3 RotationAxis, float AngularSpeed) {
 		if (bUseParentRotationAxis && transform.parent)
@@ -20,7 +20,7 @@ public class ArcballReceiver : MonoBehaviour {
 	      MovementAxis = RotationAxis;
 	    }
 	
-		transform.Rotate(MovementAxis, Mathf.Rad2Deg*AngularSpeed, Space.World); 
+		transform.Rotate(MovementAxis, AngularSpeed, Space.World); 
 	    transform.position += MovementAxis * MovementSpeed * AngularSpeed;
 	  }
 }

@@ -252,9 +252,9 @@ public class ArcballRotation : MonoBehaviour {
     
     private float convertAngularSpeedToPlanetVelocityAudioValue()
     {
-      // Converts per-frame speed to per-second speed, e.g. 0.5 / 0.016 ≈ 31. Negative spins clamp
-      // to 0, and the ceiling is 2000.
-      return Mathf.Clamp(AngularSpeed/Time.deltaTime, 0f, 2000f);
+      // Converts per-frame speed to per-second speed, e.g. 0.5 / 0.016 ≈ 31. Either direction of
+      // spin counts, and the ceiling is 2000.
+      return Mathf.Clamp(Mathf.Abs(AngularSpeed)/Time.deltaTime, 0f, 2000f);
     }
 
     private Vector3 getDragLocationVector( Vector2 ScreenPosition )

@@ -391,14 +391,6 @@ public class BELMETOGizmo : MonoBehaviour {
     {
         DeltaAngle = newAngle - MouseStartAngle;
 		
-		// Every 45 degrees of total movement, in either direction, posts one turn sound.
-		TriggerRotateSound += Mathf.Abs(DeltaAngle);
-		if(TriggerRotateSound >= DEGREES_ROTATED_SOUND_TRIGGER)
-		{
-			TriggerRotateSound = 0.0f;
-			AkSoundEngine.PostEvent("Play_Rubic_Degree_Turn", this.gameObject);
-		}
-		
         // Atan2 returns angles in -180 to 180, so a drag across that boundary would give a jump of
         // nearly 360. Example: from -170 to 170 the delta becomes -20 instead of 340.
         if (MouseStartAngle < -90.0f && newAngle > 90.0f)
@@ -409,6 +401,14 @@ public class BELMETOGizmo : MonoBehaviour {
         {
             DeltaAngle = 180.0f - MouseStartAngle + (newAngle + 180.0f);
         }
+		
+		// Every 45 degrees of total movement, in either direction, posts one turn sound.
+		TriggerRotateSound += Mathf.Abs(DeltaAngle);
+		if(TriggerRotateSound >= DEGREES_ROTATED_SOUND_TRIGGER)
+		{
+			TriggerRotateSound = 0.0f;
+			AkSoundEngine.PostEvent("Play_Rubic_Degree_Turn", this.gameObject);
+		}
 		
 		AddDeltaAngle(DeltaAngle);
         transform.Rotate(GetRotationAxis(RotationAxis) * DeltaAngle);

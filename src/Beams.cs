@@ -209,7 +209,7 @@ public class BeamEmitter : MonoBehaviour
 
             MyBeamLineR.SetPosition(0, Vector3.zero);
             for (int i = 0; i < sectionIndex; i++) {
-                MyBeamLineR.SetPosition(i+1, (MyBeam.transform).worldToLocalMatrix.MultiplyPoint(segmentHelpers[i].transform.position));
+                MyBeamLineR.SetPosition(i+1, (MyBeam.transform).worldToLocalMatrix.MultiplyPoint(segmentHelpers[i+1].transform.position));
             }
             MyBeamLineR.SetPosition(sectionIndex+1, (MyBeam.transform).worldToLocalMatrix.MultiplyPoint(testSphere.transform.position));
         }

@@ -133,7 +133,7 @@ public class Car : PowerSource
     }
 
     /// <summary>
-    /// Gates come in travel order, so the last closed one found is nearest the start. It moves the
+    /// Gates come in travel order, so the first closed one found is the nearest. It moves the
     /// target to that gate's clearance edge, for example gate 0.5 with clearance 0.05 gives 0.45
     /// going forward. A gate the car already sits inside does not block it.
     /// </summary>
@@ -154,6 +154,7 @@ public class Car : PowerSource
                     SplinePosition = Gate.SplinePosition + Gate.SplineClearance;
                 }
                 ClosestBlockingGate = Gate;
+                break;
             }
         }
 

@@ -46,7 +46,8 @@ public class DebugControls : MonoBehaviour
         }
         else if (Input.GetKeyDown(KeyCode.S))
         {
-            Time.timeScale = Time.fixedDeltaTime = timeScale;
+            Time.timeScale = timeScale;
+            Time.fixedDeltaTime = 0.02f * timeScale;
 
         }
     }

@@ -36,7 +36,8 @@ public class DistributePrefabAcrossSpline : MonoBehaviour {
 	
 	void Update()
 	{		
-		distributeAcrossSpline();
+		if(updateEveryFrame)
+			distributeAcrossSpline();
 	}
 	
 	void distributeAcrossSpline()

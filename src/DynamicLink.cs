@@ -58,8 +58,8 @@ public class DynamicLink : MonoBehaviour
         DynamicLink OtherLink = Other.GetComponentInParent<DynamicLink>();
         if (CheckCollision(_Connectable, OtherLink))
         {
-            // Removes only links held in both directions, so one-way links stay after exit.
-            if (_Connectable.Contains(OtherLink.Connectable) && OtherLink.Connectable.Contains(_Connectable))
+            // Removes links held in either direction, so one-way links go too.
+            if (_Connectable.Contains(OtherLink.Connectable) || OtherLink.Connectable.Contains(_Connectable))
             {
                 _Connectable.RemoveConnection(OtherLink.Connectable);
                 OtherLink.Connectable.RemoveConnection(_Connectable);

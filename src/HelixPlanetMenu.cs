@@ -212,9 +212,8 @@ public class HelixPlanetMenu : MonoBehaviour
 				{
 					float Multiplier = (TargetAngle < CurrentAngle) ? -1 : 1;
 					// Step size scales with the remaining gap and is clamped, then multiplied by
-					// deltaTime again. The bounds depend on AngularSpeed's sign; with the default
-					// -500 they are -100 and -1250.
-					float Angle = Mathf.Clamp(AngularSpeed * Dif * Time.deltaTime, AngularSpeed / SnapLerpSpeed, AngularSpeed * SnapLerpSpeed / 2.0f) * Time.deltaTime;
+					// deltaTime again. The speed's size is used, so the default -500 gives 100 to 1250.
+					float Angle = Mathf.Clamp(Mathf.Abs(AngularSpeed) * Dif * Time.deltaTime, Mathf.Abs(AngularSpeed) / SnapLerpSpeed, Mathf.Abs(AngularSpeed) * SnapLerpSpeed / 2.0f) * Time.deltaTime;
 					if ((Dif - Angle) < 0.0f)
 					{
 						CurrentAngle += Dif * Multiplier * Time.deltaTime;

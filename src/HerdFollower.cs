@@ -43,6 +43,9 @@ public class HerdFollower : MonoBehaviour
 
     public void Init()
     {
+        // Zero lets the first PickOffsetFromLeader pick an offset once more than ChangeOffsetTime
+        // seconds have passed.
+        LastTimeChangedOffset = 0;
         PickOffsetFromLeader();
         transform.position = GetOffsetWorldPos();
         transform.rotation = Leader.transform.rotation;
@@ -50,9 +53,6 @@ public class HerdFollower : MonoBehaviour
         Inited = true;
         // For example MaxSpeed 10 becomes a value between 7.5 and 12.5.
         MaxSpeed += MaxSpeed * Random.Range(-0.25f, 0.25f); // Randomize each objects orbit speed a little (+ or - 25%) 
-        // Zero lets the first PickOffsetFromLeader pick an offset once more than ChangeOffsetTime
-        // seconds have passed.
-        LastTimeChangedOffset = 0;
     }
 
     void LateUpdate()
@@ -111,8 +111,7 @@ public class HerdFollower : MonoBehaviour
                 // flat on the surface.
                 DirToLeader = Vector3.Cross(Vector3.Cross(Normal, DirToLeader), Normal);
                 Vector3 NewPos = PlaceOnGround(transform.position);
-                // PlaceOnGround returns the current position on a miss, so this check only blocks
-                // a real hit at the origin.
+                // PlaceOnGround returns Vector3.zero on a miss.
                 if (NewPos != Vector3.zero) // Do a final Raycast right below the monsters to hit the ground.
                 {
                     transform.position = NewPos;
@@ -144,7 +143,7 @@ public class HerdFollower : MonoBehaviour
         {
             return RaycastInfo.point;
         }
-        return transform.position;
+        return Vector3.zero;
     }
 
     void SmoothRotation()

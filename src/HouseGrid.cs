@@ -113,7 +113,7 @@ public class HouseGrid : MonoBehaviour
 			newObj.transform.localPosition = Vector3.zero;
 			
 			newSprite = newObj.AddComponent<UI2DSprite>();
-			newSprite.sprite2D = Check <= Houses.Count ? TurnedOffSprite : SamSprite;
+			newSprite.sprite2D = Check <= Houses.Count ? (Houses[Houses.Count - Check].Powered ? TurnedOnSprite : TurnedOffSprite) : SamSprite;
 			newSprite.SetDimensions( (int)SpriteSize.x, (int)SpriteSize.y);
 			HouseSprites.Add(newSprite);
 			

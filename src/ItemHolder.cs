@@ -64,9 +64,8 @@ public class ItemHolder : MonoBehaviour
         }
         else
         {
-            // Item is assigned before the placement check, so if placement is disallowed the
-            // holder still keeps the player's item reference and HasItem reports true.
-            Item = PlayerInst.GetItemOfType(PickupItemType);
+            // The player's item is taken only when placement is allowed, so HasItem stays true.
+            Item = allowItemPlacement ? PlayerInst.GetItemOfType(PickupItemType) : null;
 
             if (allowItemPlacement && Item != null)
             {

@@ -121,16 +121,15 @@ public abstract class ItemToCarry : MonoBehaviour
         // If the item starts out placed on a holder, notify its power source.
         if (transform.parent && transform.parent.GetComponentInParent<ItemHolder>())
         {
-            // Only NotifyPowerPlaced runs, so items placed at scene start skip the placed effects.
-            this.NotifyPowerPlaced();
+            // Attached as a placed item is, once every Start of this frame has run.
+            Invoke("OnAttachItemToHolder", 0f);
         }
 	}
 
     public bool IsItemPlaced()
     {
-        // True until a pickup is triggered, so an item that was never touched also counts as
-        // placed.
-        return !this.ItemPickedUp;
+        // An item that was never touched counts as placed, unless it was given to the player.
+        return !this.ItemPickedUp && !isAttachedToPlayer;
     }
 
     public bool canPickupItem

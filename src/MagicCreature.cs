@@ -73,6 +73,8 @@ public class MagicCreature : SplineFollowingMovement
         // Not an else: Activate just changed State, so one tap cannot both activate and exit.
         if (State == EMagicCreatureState.WAIT)
         {
+            // Stops the timeout so it does not start the exit again later.
+            StopCoroutine("WaitForTap");
             TapExit();
         }
 	}

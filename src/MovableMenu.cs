@@ -204,9 +204,9 @@ public class MovableMenu : MonoBehaviour
 	
 	public void PlayAcceptSound()
 	{
-		if(UISelectSound != null)
+		if(UIAcceptSound != null)
 		{
-			UISelectSound.HandleEvent(gameObject);
+			UIAcceptSound.HandleEvent(gameObject);
 		}
 	}
 	

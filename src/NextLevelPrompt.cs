@@ -13,6 +13,11 @@ public class NextLevelPrompt : Prompt
         SceneManager.Inst.onSceneUnLoadStarted += OnSceneUnloadStarted;
     }
 
+    void OnDestroy()
+    {
+        SceneManager.Inst.onSceneUnLoadStarted -= OnSceneUnloadStarted;
+    }
+
     public void OnSceneUnloadStarted()
     {
         bSceneUnloading = true;

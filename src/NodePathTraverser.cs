@@ -176,7 +176,7 @@ public class NodePathTraverser : MonoBehaviour
             float distFromNode = (WorldPoint - closestNode.transform.position).magnitude;
             if (distFromNode > distanceFromNodeThreshold)
             {
-                return null;
+                closestNode = null;
             }
         }
 

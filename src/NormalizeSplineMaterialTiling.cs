@@ -12,10 +12,10 @@ public class NormalizeSplineMaterialTiling : MonoBehaviour
     {
         _spline = transform.parent.GetComponent<Spline>();
         // Only the horizontal tiling changes; the vertical scale is kept as it is.
-        Vector2 offset = GetMaterial(0).mainTextureScale;
+        Vector2 offset = GetMaterial(materialIndex).mainTextureScale;
         // One tile per tileInterval of spline length, for example a length of 12 with an interval
         // of 2 gives an x scale of 6. The parent transform must carry the Spline.
-        GetMaterial(0).mainTextureScale = new Vector2(_spline.Length / tileInterval, offset.y);
+        GetMaterial(materialIndex).mainTextureScale = new Vector2(_spline.Length / tileInterval, offset.y);
     }
 
     private Material GetMaterial(int index)

@@ -32,7 +32,7 @@ public class PlaySoundForParticle : MonoBehaviour {
 				StartSound();
 			}
 		} 
-		else if( ( ChildParticle.particleCount <= 0 ) || enabled == false )
+		else if( ( !ChildParticle.enableEmission && ChildParticle.particleCount <= 0 ) || enabled == false )
 		{
 			// Stops only after the last particle is gone, not as soon as emission turns off.
 			StopSound();

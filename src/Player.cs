@@ -179,7 +179,7 @@ public class Player : MonoBehaviour
             Debug.Log("No path exists in player (this is odd), generating one");
             // Falls back to the node nearest the player, since an empty path gives no starting
             // node to route from.
-            NavNode OldNode = NodePathTraverser.GetClosestNodeByScreenPoint(transform.position);
+            NavNode OldNode = NodePathTraverser.GetClosestNodeByWorldPoint(transform.position);
             CurrentPath.AddRange(NodePathTraverser.CheapestNodesForRoute(OldNode, NewNode));
         }
         else
@@ -203,7 +203,7 @@ public class Player : MonoBehaviour
                 {
                     // If we are walking, and we are just heading towards the last node. We need
                     // to get the next node the player will head towards.
-                    NavNode OldNode = NodePathTraverser.GetClosestNodeByScreenPoint(transform.position);
+                    NavNode OldNode = NodePathTraverser.GetClosestNodeByWorldPoint(transform.position);
                     TempPath.AddRange(NodePathTraverser.CheapestNodesForRoute(OldNode, NewNode));
                 }
 			}
@@ -256,10 +256,9 @@ public class Player : MonoBehaviour
 
     public bool CanMove()
     { 
-        // The && operators bind tighter than ||, so the WALKING test alone decides the result
-        // regardless of cart or disabled movement. With the cart off and movement enabled, IDLE
-        // gives true and INTERACTING gives false.
-        return !isOnMovingCart && !isMovementDisabled() && PlayerState == ePlayerState.IDLE || PlayerState == ePlayerState.WALKING;
+        // With the cart off and movement enabled, IDLE and WALKING give true and INTERACTING
+        // gives false.
+        return !isOnMovingCart && !isMovementDisabled() && (PlayerState == ePlayerState.IDLE || PlayerState == ePlayerState.WALKING);
     }
     
     /// <summary> Enables movement for the player </summary>
@@ -483,6 +482,14 @@ public class Player : MonoBehaviour
         RemoveItemFromInventory(item);
 
         SetAnimatorHoldingBool(item.holdingType, false);
+
+        // Placing the item on a UseItemNode is the player using it there.
+        UseItemNode useItemNode = CurrentNodeStoppedAt() as UseItemNode;
+        if (useItemNode != null)
+        {
+            useItemNode.CurrentItem = item;
+            useItemNode.PlayerUsedItem(this);
+        }
     }
 
     /// <summary>

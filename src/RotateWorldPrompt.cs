@@ -16,8 +16,7 @@ public class RotateWorldPrompt : Prompt
         
         Vector3 CameraPosition = Camera.main.transform.position;
 
-        // Camera position is used as-is, not relative to WorldOrigin.
-        float CosAngle = Vector3.Dot(OriginToObject.normalized, CameraPosition.normalized);
+        float CosAngle = Vector3.Dot(OriginToObject.normalized, (CameraPosition - WorldOrigin).normalized);
 
 		// With the default 15 degrees the threshold is cos 15 ≈ 0.966.
 		return (CosAngle > Mathf.Cos(Mathf.Deg2Rad * AngleWithinDegrees));

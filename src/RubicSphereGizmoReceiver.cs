@@ -22,8 +22,8 @@ public class RubicSphereGizmoReceiver : GizmoReceiver
     void Start()
     {
         _targetGameObject = gameObject;
-        // This is a world-space position, but the return tween uses it as a local position.
-        _originalRotationObjectPosition = _targetGameObject.transform.position;
+        // A local position, as the return tween uses it.
+        _originalRotationObjectPosition = _targetGameObject.transform.localPosition;
     }
 
     public override void GizmoTouched(BELMETOGizmo gizmo)

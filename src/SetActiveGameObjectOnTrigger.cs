@@ -24,7 +24,7 @@ public class SetActiveGameObjectOnTrigger : CleanUpTrigger
 			// The go-to material instance is set only when a target exists.
 			target.SetActive( getBool(mode) );
             if( cleanUpRegion != null )
-                cleanUpRegion.SetGoToMaterialInstance(gameObject);
+                cleanUpRegion.SetGoToMaterialInstance(target);
 		}
 	}
 }

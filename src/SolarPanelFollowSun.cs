@@ -143,9 +143,8 @@ public class SolarPanelFollowSun : MonoBehaviour
         {
             Quaternion currentLocalRotation = transform.localRotation;
 
-            // Holds the raw quaternion z component, not an angle, and then writes it into the
-            // euler z angle.
-            float lockedZ = currentLocalRotation.z;
+            // Keeps the current euler z angle, which is written back below.
+            float lockedZ = currentLocalRotation.eulerAngles.z;
 
             // Sets the world rotation briefly only to read the matching local euler angles, then
             // blends from the saved local rotation.

@@ -114,7 +114,7 @@ public class SplineFollowingMovement : MonoBehaviour
 
     void SetSplinePositionInternal(float SplinePosition)
 	{
-        Mathf.Clamp(SplinePosition, MIN_SPLINE_PARAM, MAX_SPLINE_PARAM);
+        SplinePosition = Mathf.Clamp(SplinePosition, MIN_SPLINE_PARAM, MAX_SPLINE_PARAM);
 
 		// Picking the World Up vector
 		Vector3 worldUp = transform.position - World.transform.position;
@@ -125,9 +125,9 @@ public class SplineFollowingMovement : MonoBehaviour
         Vector3 Forward;
         if (GoingBackwards)
         {
-			// Near an end without snapping, applies only the height offset and keeps the last
+			// Near an end of a non-looping path, applies only the height offset and keeps the last
 			// rotation.
-			if ((SplinePosition - SPLINE_STEP < MIN_SPLINE_PARAM) && (!SnapToGround))
+			if ((SplinePosition - SPLINE_STEP < MIN_SPLINE_PARAM) && (!PathLoops))
 			{
 		    	transform.position += (worldUp).normalized * YOffset;
 		    	return; // If we are in the last step of a non looping spline, then don't adjust forward step.
@@ -138,7 +138,7 @@ public class SplineFollowingMovement : MonoBehaviour
         }
         else
         {
-			if ((SplinePosition + SPLINE_STEP > MAX_SPLINE_PARAM) && (!SnapToGround))
+			if ((SplinePosition + SPLINE_STEP > MAX_SPLINE_PARAM) && (!PathLoops))
 			{
 		    	transform.position += (worldUp).normalized * YOffset;
 		    	return; // If we are in the last step of a non looping spline, then don't adjust forward step.
@@ -188,7 +188,7 @@ public class SplineFollowingMovement : MonoBehaviour
             }
         }
 
-        Mathf.Clamp(SplinePosition, MIN_SPLINE_PARAM, MAX_SPLINE_PARAM);
+        SplinePosition = Mathf.Clamp(SplinePosition, MIN_SPLINE_PARAM, MAX_SPLINE_PARAM);
 
         return SplinePath.GetPositionOnSpline(SplinePosition);
     }

@@ -7,10 +7,17 @@ public class ToggleGOActive : Toggleable
 {
 	public GameObject targetGO;
 	
-	public override void SetOn ( bool isOnFlag )
+	public override void On ()
 	{
-		targetGO.SetActive(isOnFlag);
+		targetGO.SetActive(true);
 		
-		base.SetOn (isOnFlag);
+		base.On ();
+	}
+	
+	public override void Off ()
+	{
+		targetGO.SetActive(false);
+		
+		base.Off ();
 	}
 }

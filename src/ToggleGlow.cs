@@ -57,9 +57,7 @@ public class ToggleGlow : Toggleable {
 			if(GlowGameObject == null)
 			{
 				Debug.LogWarning("The gameobject " + transform.name + " contains a Toggle Glow script with a null glow object in it!!!!", gameObject);
-				// One null entry stops the whole loop, so the objects after it are not tweened at
-				// all.
-				return;
+				continue;
 			}
 			else if(GlowGameObject.renderer.material.HasProperty("_Color"))
 			{

@@ -21,10 +21,11 @@ public class TogglePips : MonoBehaviour {
 	
 	public void ResetPips()
 	{
-		// Pip 0 is left as it is, and the active index does not change.
 		for(int i = 1; i < allPips.Length; i++)
 		{
 			allPips[i].SetActive(false);	
 		}	
+		// Back to the first pip, shown.
+		SetPip(0);
 	}
 }

@@ -162,6 +162,14 @@ public class TutorialManager : MonoBehaviour
 
 	void EndSequence()
 	{
+		if (EndPromptRoutine != null)
+		{
+			StopCoroutine(EndPromptRoutine);
+		}
+		if (StartPromptRoutine != null)
+		{
+			StopCoroutine(StartPromptRoutine);
+		}
 		EndPrompt();
 		SequenceActive = false;
         Dialog.Close();

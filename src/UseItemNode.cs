@@ -54,5 +54,9 @@ public class UseItemNode : NavNode
 
     public virtual void PlayerUsedItem(Player PlayerInst)
     {
+        if (onPlayerUsedItem != null)
+        {
+            onPlayerUsedItem();
+        }
     }
 }

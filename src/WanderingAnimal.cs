@@ -56,9 +56,6 @@ public class WanderingAnimal : SplineFollowingMovement
 		TargetSpeed = WanderSpeedAdjusted;
 		CurrentSpeed = 0;
         Anim = GetComponent<Animator>();
-        // If set, it starts out running.
-        if (CanBeStartled)
-            HasBeenStartled();
 	}
 
     IEnumerator TryAdjustingSpeedAgain()
@@ -94,7 +91,8 @@ public class WanderingAnimal : SplineFollowingMovement
 
     void OnTap ()
     {
-		HasBeenStartled();
+		if (CanBeStartled)
+			HasBeenStartled();
     }
 	
 	public void HasBeenStartled()

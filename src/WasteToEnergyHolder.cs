@@ -20,17 +20,22 @@ public class WasteToEnergyHolder : ItemHolder
             // A plant that is already powered takes no more waste.
             if ( powerSource.IsPowered )
             {
+                _wasteItem = null;
                 return;
             }
-
-            WasteToEnergy wasterToEnergyItem = Item.GetComponent<WasteToEnergy>();
-            wasterToEnergyItem.WasteAddedStarted();
         }
 
         // The base call can overwrite Item with the pellet, so the plant reference is restored
         // afterwards.
         ItemToCarry temp = Item;
         base.StartItemInteract( PlayerInst );
+
+        // The deposit starts only when the base interaction took the pellet for placement.
+        if ( _wasteItem != null && Item == _wasteItem )
+        {
+            WasteToEnergy wasterToEnergyItem = temp.GetComponent<WasteToEnergy>();
+            wasterToEnergyItem.WasteAddedStarted();
+        }
         Item = temp;
 
         // Cleared so that HasItem outside an interaction reports the real state.

@@ -42,11 +42,10 @@ public class WaterPowerSource : PowerSource
 	{
 		base.RemoveInput (powerSource);
 
-		// Unlike AddInput, this ignores _hasBeenDrained, so removing an input while enough remain
-		// marks the water present again.
-		if(_powerInputs.Count >= minPowerInputs)
+		// The water runs out once fewer than minPowerInputs feed it.
+		if(_powerInputs.Count < minPowerInputs)
 		{
-			_isWaterEmpty = false;
+			_isWaterEmpty = true;
 		}
 	}
 

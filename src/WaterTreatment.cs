@@ -46,6 +46,8 @@ public class WaterTreatment : ItemToCarry
 			{
 				//enable the itemPump's collider
 				EnablePump();
+				// Out of water switched the emission off; back in water it is on again.
+				PumpWaterTreatmentParticles.enableEmission = true;
 			}
 			else //turn the collider, animation off
 			{
@@ -78,6 +80,7 @@ public class WaterTreatment : ItemToCarry
     {
         // Fires the stop effects whenever the item is disabled, so looping water sounds do not
         // outlive the object.
+        base.OnDisable();
         StopWaterTreatmentEffects.TriggerEventEffects(gameObject, null);
     }
 
@@ -169,6 +172,7 @@ public class WaterTreatment : ItemToCarry
 	public override void OnAttachItemToPlayer(Player playerInst)
     {
         base.OnAttachItemToPlayer(playerInst);
+        if (_treatmentPlant != null) DisablePump();
         _treatmentPlant = null;
     }
 

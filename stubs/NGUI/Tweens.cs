@@ -12,7 +12,6 @@ public abstract class UITweener : MonoBehaviour
     public bool ignoreTimeScale = true;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
     float mElapsed, mFactor;
-    int mStartFrame = -1;
 
     /// <summary>How far the tween is, 0..1; setting it shows that point at once.</summary>
     public float tweenFactor
@@ -34,7 +33,6 @@ public abstract class UITweener : MonoBehaviour
 
     void Update()
     {
-        if (Time.frameCount == mStartFrame) return;
         mElapsed += ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
         if (mElapsed < delay) return;
         mFactor = duration > 0f ? Mathf.Clamp01((mElapsed - delay) / duration) : 1f;
@@ -57,12 +55,13 @@ public abstract class UITweener : MonoBehaviour
         return t;
     }
 
-    /// <summary>Plays from the start; one with no duration ends at once.</summary>
+    /// <summary>Plays from the start; one with no duration ends at once. The tweener's next Update,
+    /// in this frame if it has not run yet, takes the first step, so a tween begun again every frame
+    /// still closes in on `to`.</summary>
     protected void Restart()
     {
         mElapsed = 0f;
         mFactor = 0f;
-        mStartFrame = Time.frameCount;
         if (duration <= 0f && delay <= 0f)
         {
             mFactor = 1f;

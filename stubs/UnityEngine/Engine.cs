@@ -115,7 +115,8 @@ namespace UnityEngine
             finally { prefabDepth--; }
         }
 
-        /// <summary>Forgets every object, timer and setting, as a fresh start of the program.</summary>
+        /// <summary>Forgets every object, timer and setting, as a fresh start of the program, with the
+        /// random numbers restarted from one seed; the device settings stay as the host set them.</summary>
         public static void Reset()
         {
             foreach (GameObject g in objects.ToArray()) g.destroyed = true;
@@ -126,6 +127,7 @@ namespace UnityEngine
             Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f; Time.frameCount = 0;
             Application.loadedLevelName = "";
             Input.Reset();
+            Random.seed = 0;
             Physics.Reset();
             RenderSettings.Reset();
             AkSoundEngine.Clear();

@@ -279,7 +279,7 @@ namespace UnityEngine
         {
             MethodInfo[] methods = Find(target.GetType(), name);
             if (methods.Length == 0) return false;
-            MethodInfo m = methods.FirstOrDefault(x => x.GetParameters().Length == 1 && (value == null || x.GetParameters()[0].ParameterType.IsInstanceOfType(value)))
+            MethodInfo m = methods.FirstOrDefault(x => x.GetParameters().Length == 1 && value != null && x.GetParameters()[0].ParameterType.IsInstanceOfType(value))
                 ?? methods.FirstOrDefault(x => x.GetParameters().Length == 0) ?? methods[0];
             object[] args = m.GetParameters().Length == 0 ? new object[0] : new object[] { Convert(value, m.GetParameters()[0].ParameterType) };
             object result;
@@ -337,7 +337,9 @@ namespace UnityEngine
             Transform t = g.transform;
             t.localPosition = src.transform.localPosition; t.localRotation = src.transform.localRotation; t.localScale = src.transform.localScale;
             if (parent != null) { t.parentField = parent; parent.children.Add(t); }
-            foreach (Component c in src.components.Skip(1).ToList()) map[c] = g.AddComponent(c.GetType());
+            // A component already added as another's required component is the copy of its original.
+            foreach (Component c in src.components.Skip(1).ToList())
+                map[c] = g.components.FirstOrDefault(x => x.GetType() == c.GetType() && !map.Values.Contains(x)) ?? g.AddComponent(c.GetType());
             foreach (Transform child in src.transform.children.ToList()) CopyTree(child.gameObject, t, map);
             return g;
         }
