@@ -283,7 +283,10 @@ public static partial class Scenes
     /// <summary>The in-level menu: level title, pause, sound sliders and the next-level button.</summary>
     static void BuildGameMenu()
     {
-        GameObject g = Obj("GameMenu", null, Vector3.zero, "GameMenu");
+        // The UI lies behind the main camera, scaled like NGUI's root (2 / screen height), so no
+        // world ray meets it.
+        GameObject g = Obj("GameMenu", null, new Vector3(0f, 0f, -100f), "GameMenu");
+        g.transform.localScale = Vector3.one * (2f / 720f);
         GameMenu menu = Add<GameMenu>(g);
         menu.LevelNameLabel = Widget<UILabel>(g, "LevelName");
         menu.LevelNumberLabel = Widget<UILabel>(g, "LevelNumber");
