@@ -6,14 +6,6 @@ using Xunit;
 
 public class CarTests
 {
-    static GameObject Level(System.Action<GameObject> build = null)
-    {
-        Play.Boot();
-        if (build != null) Engine.RegisterScene(Scenes.Levels[1], () => { Scenes.BuildLevel(1); build(GameObject.Find("LevelRoot2").transform.Find("World").gameObject); });
-        Play.EnterLevel(1);
-        return GameObject.Find("World");
-    }
-
     static Spline Curve(GameObject parent, params Vector3[] points)
     {
         GameObject g = Scenes.Obj("Spline", parent);
@@ -78,8 +70,6 @@ public class CarTests
 
     static void Power(PowerSource p, bool on = true) { if (on) p.TurnOnPower(p); else p.RemoveInput(p); Play.Wait(0.1f); }
 
-    static int Count(string name) { return AkSoundEngine.Posted.Count(e => e.eventName == name); }
-
     static float Rtpc(string name, GameObject on) { return AkSoundEngine.GetRTPC(name, on) ?? -1f; }
 
     static Vector2 Screen(Component c) { return Camera.main.WorldToScreenPoint(c.transform.position); }
@@ -107,7 +97,7 @@ public class CarTests
     public void DraggingAPoweredCarMovesItUnderTheFingerWithSoundDustAndTheWorldLocked()
     {
         DragCarController drag = null;
-        GameObject world = Level(w =>
+        GameObject world = Play.Level(w =>
         {
             drag = DragCar(Track(w, new Vector3(-3f, -4f, -6.5f), new Vector3(0f, -4.3f, -6.5f), new Vector3(3f, -4f, -6.5f)), 0.5f);
             drag.car.LockWorldRotation = true;
@@ -118,7 +108,7 @@ public class CarTests
         Finger(Enumerable.Range(0, 6).Select(i => Vector2.Lerp(from, to, i / 5f)).ToArray(), () =>
             Assert.True(car.IsMoving() && car.MovingParticleSystem.isPlaying && arcball.LockRotation && Rtpc("Track_Object_Velocity", car.gameObject) > 0f));
         Assert.False(car.IsMoving() || car.MovingParticleSystem.isPlaying || arcball.LockRotation);
-        Assert.Equal(new[] { 1, 1 }, new[] { Count("Play_CarMove"), Count("Stop_CarMove") });
+        Assert.Equal(new[] { 1, 1 }, new[] { Play.Posted("Play_CarMove"), Play.Posted("Stop_CarMove") });
         Assert.InRange(Screen(car).x - to.x, -8f, 8f);
         Assert.Empty(Engine.Exceptions);
     }
@@ -130,7 +120,7 @@ public class CarTests
     public void ADragDoesNotMoveTheCar(string why)
     {
         DragCarController drag = null;
-        Level(w =>
+        Play.Level(w =>
         {
             drag = DragCar(Track(w), 0.5f);
             Scenes.Add<NavNode>(Scenes.Obj("Deck", drag.gameObject));
@@ -139,7 +129,7 @@ public class CarTests
         if (why == "tutorial lock") drag.SendMessage("OnTutorialLock");
         if (why == "player on the car") drag.GetComponentInChildren<NavNode>().isBeingTraversed = true;
         Play.Do("drag Car 100 0");
-        Assert.True(drag.car.GetSplinePosition() == 0.5f && Count("Play_CarMove") == 0);
+        Assert.True(drag.car.GetSplinePosition() == 0.5f && Play.Posted("Play_CarMove") == 0);
     }
 
     [Theory]
@@ -148,7 +138,7 @@ public class CarTests
     public void ADraggedCarStopsAtTheFirstClosedGateOnItsWay(float from, float to, float stop)
     {
         DragCarController drag = null;
-        Level(w =>
+        Play.Level(w =>
         {
             CarPath path = Track(w);
             drag = DragCar(path, from);
@@ -165,7 +155,7 @@ public class CarTests
         FerryCarController ferry = null;
         CarPathGateNode gate = null;
         NavNode deck = null;
-        Level(w =>
+        Play.Level(w =>
         {
             CarPath path = Track(w, new Vector3(1f, -1.8f, -4.6f), new Vector3(2.7f, -1.8f, -3.9f), new Vector3(4f, -1.8f, -2.5f));
             ferry = MakeCar<FerryCarController>(path, 0f);
@@ -189,7 +179,7 @@ public class CarTests
         Power(gate.GetComponent<DoorPowerSource>());
         Play.Wait(3f);
         Assert.True(!car.IsMoving() && car.GetSplinePosition() == 1f);
-        Assert.Equal(new[] { 2, 2 }, new[] { Count("Play_CarMove"), Count("Stop_CarMove") });
+        Assert.Equal(new[] { 2, 2 }, new[] { Play.Posted("Play_CarMove"), Play.Posted("Stop_CarMove") });
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -199,7 +189,7 @@ public class CarTests
     public void AtTheEndATwoWayFerryTurnsBackWhileAOneWayFerryStaysForGood(bool oneWay)
     {
         FerryCarController ferry = null;
-        Level(w => { ferry = MakeCar<FerryCarController>(Track(w), 0.8f); ferry.OneWay = oneWay; });
+        Play.Level(w => { ferry = MakeCar<FerryCarController>(Track(w), 0.8f); ferry.OneWay = oneWay; });
         Power(ferry.car);
         Play.Wait(1f);
         Assert.Equal(1f, ferry.car.GetSplinePosition());
@@ -213,7 +203,7 @@ public class CarTests
     public void TheBatteryFerryHoldsItsBatteryWhileMovingAndDrainsItWhenItStops()
     {
         BatteryPoweredFerryCarController ferry = null;
-        Level(w =>
+        Play.Level(w =>
         {
             ferry = MakeCar<BatteryPoweredFerryCarController>(Track(w), 0f);
             ferry.AdvanceSpeed = 0.1f;
@@ -234,7 +224,7 @@ public class CarTests
     public void TheWasteFerryRunsOnItsMachineAndResetsTheWasteCountAtTheEnd()
     {
         WasteEnteryPoweredFerryCarController ferry = null;
-        Level(w =>
+        Play.Level(w =>
         {
             ferry = MakeCar<WasteEnteryPoweredFerryCarController>(Track(w), 0.7f);
             GameObject m = Scenes.Obj("WasteMachine", w, new Vector3(0f, 0f, 5f));
@@ -257,7 +247,7 @@ public class CarTests
     {
         GateCarController cart = null;
         CarPathGateNode gate = null;
-        Level(w => { CarPath path = Track(w); cart = MakeCar<GateCarController>(path, 0f); gate = Gate(path, 0.5f); });
+        Play.Level(w => { CarPath path = Track(w); cart = MakeCar<GateCarController>(path, 0f); gate = Gate(path, 0.5f); });
         Power(cart.car);
         Play.Wait(2f);
         Assert.True(!cart.car.IsMoving() && Mathf.Abs(cart.car.GetSplinePosition() - 0.45f) < 1e-4f);
@@ -274,7 +264,7 @@ public class CarTests
     public void APoweredPingPongCarShuttlesTurningAtAClosedGateAndAtTheEnd()
     {
         PingPongCarController cart = null;
-        Level(w => { CarPath path = Track(w); cart = MakeCar<PingPongCarController>(path, 0.2f); Gate(path, 0.6f); });
+        Play.Level(w => { CarPath path = Track(w); cart = MakeCar<PingPongCarController>(path, 0.2f); Gate(path, 0.6f); });
         Power(cart.car);
         float[] seen = Enumerable.Range(0, 120).Select(i => { Engine.Frame(Program.FrameTime); return cart.car.GetSplinePosition(); }).ToArray();
         Assert.Equal(0.55f, seen.Max(), 3);
@@ -291,7 +281,7 @@ public class CarTests
         BELMETOGizmo gizmo = null;
         GizmoCarController cart = null;
         GizmoPrompt prompt = null;
-        Level(w =>
+        Play.Level(w =>
         {
             cart = MakeCar<GizmoCarController>(Track(w), 0f);
             cart.AdvanceSpeed = 0.002f;
@@ -307,15 +297,15 @@ public class CarTests
         Power(cart.car);
         Power(gizmo.GetComponent<GizmoPowerSource>());
         Play.Wait(1f);
-        Assert.True(collider.enabled && handles.localScale == Vector3.one && Count("Play_GizmoExtend") > 0);
+        Assert.True(collider.enabled && handles.localScale == Vector3.one && Play.Posted("Play_GizmoExtend") > 0);
         Finger(Arc(Screen(gizmo), 0f, 100f, 10), () => Assert.True(cart.car.IsMoving()));
-        Assert.Equal(2, Count("Play_Rubic_Degree_Turn"));
+        Assert.Equal(2, Play.Posted("Play_Rubic_Degree_Turn"));
         Assert.True(Mathf.Abs(cart.car.GetSplinePosition() - 0.2f) < 1e-3f && !cart.car.IsMoving() && prompt.IsCompleted());
         Play.Wait(3f);
         Assert.Equal(90f, gizmo.transform.localEulerAngles.z, 1);
         Power(gizmo.GetComponent<GizmoPowerSource>(), false);
         Play.Wait(1f);
-        Assert.True(!collider.enabled && handles.localScale == Vector3.zero && Count("Play_GizmoRetract") == 2);
+        Assert.True(!collider.enabled && handles.localScale == Vector3.zero && Play.Posted("Play_GizmoRetract") == 2);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -323,10 +313,10 @@ public class CarTests
     public void TurningAGizmoAcrossTheLeftOfItsCentreCountsOnlyTheAngleTurned()
     {
         BELMETOGizmo gizmo = null;
-        Level(w => { gizmo = Gizmo(w); gizmo.GetComponent<GizmoPowerSource>().startPowered = true; });
+        Play.Level(w => { gizmo = Gizmo(w); gizmo.GetComponent<GizmoPowerSource>().startPowered = true; });
         Play.Wait(1f);
         Finger(Arc(Screen(gizmo), 170f, 190f, 2));
-        Assert.Equal(0, Count("Play_Rubic_Degree_Turn"));
+        Assert.Equal(0, Play.Posted("Play_Rubic_Degree_Turn"));
     }
 
     [Fact]
@@ -334,7 +324,7 @@ public class CarTests
     {
         RubicSphereGizmoReceiver piece = null;
         BELMETOGizmo gizmo = null;
-        GameObject world = Level(w =>
+        GameObject world = Play.Level(w =>
         {
             piece = Scenes.Add<RubicSphereGizmoReceiver>(Scenes.Obj("Piece", Scenes.Obj("Rubik", w, new Vector3(-3f, 2f, -3f))));
             piece.MoveRotatableTo = new Vector3(0f, 0f, -2f);
@@ -350,9 +340,9 @@ public class CarTests
             Assert.True(arcball.LockRotation && piece.transform.localPosition == piece.MoveRotatableTo);
             Assert.Equal(270f, piece.transform.localEulerAngles.z, 1);
         });
-        Assert.True(Count("Play_Rubic_World_Open") == 1 && Count("Play_Rubic_World_Close") == 1 && !arcball.LockRotation);
+        Assert.True(Play.Posted("Play_Rubic_World_Open") == 1 && Play.Posted("Play_Rubic_World_Close") == 1 && !arcball.LockRotation);
         Play.Wait(0.6f);
-        Assert.Equal(1, Count("Play_Rubic_World_Combine"));
+        Assert.Equal(1, Play.Posted("Play_Rubic_World_Combine"));
         Play.Wait(1f);
         Assert.Equal(Vector3.zero, piece.transform.localPosition);
     }
@@ -365,17 +355,17 @@ public class CarTests
     [InlineData(false)]
     public void DraggingTheWorldSpinsItWithItsSoundUntilTheSpinDecays(bool free)
     {
-        GameObject world = Level();
+        GameObject world = Play.Level();
         world.GetComponent<ArcballRotation>().bFreeRotation = free;
         Transform town = GameObject.Find("TownNode").transform;
         Vector3 before = town.position;
-        int stops = Count("Stop_WorldTurn");
+        int stops = Play.Posted("Stop_WorldTurn");
         Play.Do("drag World 200 0");
         Vector3 released = town.position;
         Assert.True(released.x > before.x && (free || Mathf.Abs(released.y - before.y) < 1e-3f));
-        Assert.True(Count("Play_WorldTurn") == 1 && Rtpc("Planet_Velocity", world) > 0f);
+        Assert.True(Play.Posted("Play_WorldTurn") == 1 && Rtpc("Planet_Velocity", world) > 0f);
         Play.Wait(3f);
-        Assert.True(town.position.x > released.x && Count("Stop_WorldTurn") == stops + 1);
+        Assert.True(town.position.x > released.x && Play.Posted("Stop_WorldTurn") == stops + 1);
         Vector3 settled = town.position;
         Play.Wait(1f);
         Assert.Equal(settled, town.position);
@@ -386,20 +376,20 @@ public class CarTests
     [InlineData(true)]
     public void ALockedWorldDoesNotTurn(bool tutorial)
     {
-        GameObject world = Level();
+        GameObject world = Play.Level();
         if (tutorial) world.SendMessage("OnTutorialLock");
         else LevelManager.SetWorldRotationLock(true);
         Quaternion before = world.transform.rotation;
         Play.Do("drag World 200 0");
         Play.Wait(1f);
-        Assert.True(world.transform.rotation == before && Count("Play_WorldTurn") == 0);
+        Assert.True(world.transform.rotation == before && Play.Posted("Play_WorldTurn") == 0);
     }
 
     [Fact]
     public void AnArcballReceiverTakesTheSpinInDegreesInsteadOfTheWorld()
     {
         ArcballReceiver moon = null;
-        GameObject world = Level(w =>
+        GameObject world = Play.Level(w =>
         {
             moon = Scenes.Add<ArcballReceiver>(Scenes.Obj("Moon", w, new Vector3(0f, 7f, 0f)));
             moon.MovementSpeed = 0f;
@@ -417,7 +407,7 @@ public class CarTests
     [Fact]
     public void FindingAnObjectTurnsTheWorldUntilItFacesTheCameraTarget()
     {
-        Level();
+        Play.Level();
         Transform town = GameObject.Find("TownNode").transform;
         Vector3 target = Camera.main.transform.position + Vector3.up * 7f;
         Assert.True(Vector3.Angle(town.position, target) > 20f);
@@ -435,7 +425,7 @@ public class CarTests
         Spline spline = null;
         NormalizeSplineMaterialTiling tiling = null;
         SplineMesh mesh = null;
-        Level(w =>
+        Play.Level(w =>
         {
             spline = Curve(w, new Vector3(-4f, 3f, -6f), new Vector3(0f, 5f, -6f), new Vector3(4f, 3f, -6f));
             GameObject g = spline.gameObject;

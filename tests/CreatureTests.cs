@@ -51,7 +51,6 @@ public class CreatureTests
 
     static bool In(Component c, string state) { return c.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state); }
 
-    static int Posted(string eventName) { return AkSoundEngine.Posted.Count(e => e.eventName == eventName); }
 
     static bool FacesCamera(Transform t) { return Vector3.Angle(t.forward, Vector3.ProjectOnPlane(Camera.main.transform.position - t.position, t.position)) < 1f; }
 
@@ -80,7 +79,7 @@ public class CreatureTests
         Tap("Dragon");
         Assert.True(In(dragon, "Exit") && !dragon.collider.enabled);
         dragon.SendMessage("ExitDone");
-        Assert.True(!dragon.DragonMesh.enabled && dragon.ExitPoof.isPlaying && Posted("Play_Poof") == 1);
+        Assert.True(!dragon.DragonMesh.enabled && dragon.ExitPoof.isPlaying && Play.Posted("Play_Poof") == 1);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -116,13 +115,13 @@ public class CreatureTests
         gnome.SendMessage("OnDanceLooped");
         Play.Wait(0.6f);
         Assert.False(gnome.IsDancing() || gnome.GnomeMesh.enabled || tapBox.enabled);
-        Assert.Equal(1, Posted("Play_Poof"));
+        Assert.Equal(1, Play.Posted("Play_Poof"));
 
         Play.Wait(2.5f);
         Tap("GnomeTap");
         Assert.True(gnome.Mushroom.activeSelf && In(gnome, "Mushroom") && !gnome.GnomeMesh.enabled);
         Assert.Equal(gnome.Hips.position + new Vector3(0f, -0.25f, 0f), gnome.Mushroom.transform.position);
-        Assert.Equal(2, Posted("Play_Poof"));
+        Assert.Equal(2, Play.Posted("Play_Poof"));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -215,7 +214,7 @@ public class CreatureTests
 
         Play.Wait(2f);                     // the other one timed out
         Assert.True(In(b, "Exit") && !b.RegionToClean.IsPowered && !b.UnicornMesh.enabled);
-        Assert.Equal(2, Posted("Play_Poof"));
+        Assert.Equal(2, Play.Posted("Play_Poof"));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -315,7 +314,7 @@ public class CreatureTests
         float length = deer.SplinePath.Length;
         Play.Wait(0.5f);                   // walking, not startled at load
         Assert.InRange(deer.SplinePosition * length, 0.3f, 0.6f);
-        Assert.True(!In(deer, "Run") && Posted("Play_Deer") == 0);
+        Assert.True(!In(deer, "Run") && Play.Posted("Play_Deer") == 0);
         Play.Wait(0.8f);
         float paused = deer.SplinePosition;
         Assert.True(In(deer, "Pause"));
@@ -325,9 +324,9 @@ public class CreatureTests
         Assert.True(In(deer, "Walk") && deer.SplinePosition > paused);
 
         Tap("Sheep");                      // cannot be startled
-        Assert.True(!In(sheep, "Run") && Posted("Play_Sheep") == 0);
+        Assert.True(!In(sheep, "Run") && Play.Posted("Play_Sheep") == 0);
         Tap("Deer");
-        Assert.True(In(deer, "Run") && Posted("Play_Deer") == 1);
+        Assert.True(In(deer, "Run") && Play.Posted("Play_Deer") == 1);
         float from = deer.SplinePosition;
         Play.Wait(0.5f);
         Assert.InRange(Moved(from, deer.SplinePosition) * length, 1.8f, 2.2f);
@@ -392,7 +391,7 @@ public class CreatureTests
             Assert.Equal(5f, f.transform.position.magnitude, 3);
         }
         Tap(herd.HerdMembers[0].name);
-        Assert.True(In(herd, "Run") && Posted("Play_Stampede") == 1);
+        Assert.True(In(herd, "Run") && Play.Posted("Play_Stampede") == 1);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -453,17 +452,17 @@ public class CreatureTests
         Assert.True(In(flower, "Wilt"));
 
         flower.SendMessage("TriggerAnimationEvent", "Sneeze");
-        Assert.True(prompt.IsCompleted() && Posted("Play_Buzz") == 1 && Posted("Play_Yawn") == 0);
+        Assert.True(prompt.IsCompleted() && Play.Posted("Play_Buzz") == 1 && Play.Posted("Play_Yawn") == 0);
 
         Tap("Flower");
-        Assert.True(Posted("Play_Giggle") == 1 && Posted("Play_Never") == 0);
+        Assert.True(Play.Posted("Play_Giggle") == 1 && Play.Posted("Play_Never") == 0);
         Assert.True(pollen.activeSelf && pollen.GetComponent<ParticleSystem>().isPlaying);
         Tap("Flower");                     // cooling down
-        Assert.Equal(1, Posted("Play_Giggle"));
+        Assert.Equal(1, Play.Posted("Play_Giggle"));
         Play.Wait(1f);
         Assert.False(pollen.activeSelf);
         Tap("Flower");
-        Assert.Equal(2, Posted("Play_Giggle"));
+        Assert.Equal(2, Play.Posted("Play_Giggle"));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -560,15 +559,15 @@ public class CreatureTests
         Assert.Equal(Vector3.one, flower.localScale);
 
         // the steam sound plays once while emission is on (even with nothing alive), stops once
-        Assert.True(Posted("Play_Steam") == 1 && Posted("Stop_Steam") == 0);
+        Assert.True(Play.Posted("Play_Steam") == 1 && Play.Posted("Stop_Steam") == 0);
         steam.loop = true;
         steam.Play();
         Play.Wait(0.5f);
         steam.enableEmission = false;
         Play.Wait(0.2f);
-        Assert.Equal(0, Posted("Stop_Steam"));
+        Assert.Equal(0, Play.Posted("Stop_Steam"));
         Play.Wait(0.5f);
-        Assert.True(Posted("Play_Steam") == 1 && Posted("Stop_Steam") == 1);
+        Assert.True(Play.Posted("Play_Steam") == 1 && Play.Posted("Stop_Steam") == 1);
         Assert.Empty(Engine.Exceptions);
     }
 }

@@ -14,7 +14,6 @@ public class MenuTests
     }
     static T Get<T>(string name) where T : Component { return Go(name).GetComponent<T>(); }
     static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 0.01f, expected + " != " + actual); }
-    static int Posted(string e) { return AkSoundEngine.Posted.Count(p => p.eventName == e); }
     static HelixPlanetMenu Helix { get { return Object.FindObjectOfType<HelixPlanetMenu>(); } }
 
     /// <summary>The planet in front of the camera (the helix's front slot is the world's origin).</summary>
@@ -47,8 +46,8 @@ public class MenuTests
 
         Assert.Equal(1f, Get<UISprite>("Logo").alpha);
         Assert.InRange(Get<SpriteRenderer>("MenuBackground").color.a, 0.5f, 0.9f);
-        Assert.Equal(1, Posted("Play_Music"));
-        Assert.Equal(1, Posted("Play_MainMenu"));
+        Assert.Equal(1, Play.Posted("Play_Music"));
+        Assert.Equal(1, Play.Posted("Play_MainMenu"));
         Assert.Equal(0.095f, Get<CC_RadialBlur>("RadialBlur").amount, 3);
         Near(Go("PlanetRecedePosition").transform.position, Go("PlayerPlanet").transform.position);
         Assert.InRange(Vector3.Distance(Go("PlayerPlanetNode").transform.position, Go("MenuSam").transform.position), 0f, 0.5f);
@@ -115,8 +114,8 @@ public class MenuTests
         MenuUp();
         GameObject planet = Go("Planet1");
         Play.Do("click PlayLevelButton");
-        Assert.Equal(1, Posted("Play_LevelSelected"));
-        Assert.Equal(1, Posted("Play_UIAccept"));
+        Assert.Equal(1, Play.Posted("Play_LevelSelected"));
+        Assert.Equal(1, Play.Posted("Play_UIAccept"));
         Assert.Equal(HelixPlanetMenu.HelixMenuState.SPIRALOUT, Helix.MenuState);
         Assert.False(Go("SettingsButton").activeSelf);
         Assert.Equal(Go("MenuCar").transform, planet.transform.parent);
@@ -128,7 +127,7 @@ public class MenuTests
 
         Play.Wait(2.5f);
         Assert.Null(Go("MainMenuRoot"));
-        Assert.Equal(1, Posted("Stop_MainMenu"));
+        Assert.Equal(1, Play.Posted("Stop_MainMenu"));
         Assert.Equal(Scenes.Levels[0], SceneManager.CurrentSceneLevelFileName);
         Assert.NotNull(LevelManager.Inst);
         Assert.Empty(Engine.Exceptions);
@@ -273,7 +272,7 @@ public class MenuTests
         Assert.True(LevelManager.isGamePaused());
         Assert.Equal(1f, Get<UILabel>("LevelName").alpha);
         Assert.False(Go("PauseButton").activeSelf);
-        Assert.Equal(1, Posted("Pause_All"));
+        Assert.Equal(1, Play.Posted("Pause_All"));
         Play.Do("click MusicButton");
         Assert.Equal(0f, DataManager.Inst.GetMusicVolume());
         Assert.Equal("music_off", Get<UISprite>("MusicButton").spriteName);
@@ -286,7 +285,7 @@ public class MenuTests
         Play.Do("click PlayButton");
         Play.Wait(3f);
         Assert.True(Time.timeScale > 0.9f);
-        Assert.Equal(1, Posted("Resume_All"));
+        Assert.Equal(1, Play.Posted("Resume_All"));
 
         Play.Do("click PauseButton");
         Play.Wait(0.5f);
@@ -298,13 +297,13 @@ public class MenuTests
         Play.Do("key Escape");
         Play.Wait(0.5f);
         Play.Do("click MenuButton");
-        Assert.Equal(1, Posted("Play_UIExit"));
+        Assert.Equal(1, Play.Posted("Play_UIExit"));
         Play.Wait(4f);
         Assert.NotNull(Go("MainMenuRoot"));
         Assert.Null(Object.FindObjectOfType<GameMenu>());
         Assert.False(RenderSettings.fog);
-        Assert.Equal(1, Posted("Play_Music"));
-        Assert.Equal(2, Posted("Play_MainMenu"));
+        Assert.Equal(1, Play.Posted("Play_Music"));
+        Assert.Equal(2, Play.Posted("Play_MainMenu"));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -329,7 +328,7 @@ public class MenuTests
         Play.Do("click NextLevelUIButton");
         Assert.False(Go("NextLevelUIButton").activeSelf);
         Assert.False(Go("PauseButton").activeSelf);
-        Assert.Equal(1, Posted("Play_NextLevel"));
+        Assert.Equal(1, Play.Posted("Play_NextLevel"));
         Play.Wait(5f);
         Assert.Equal(Scenes.Levels[1], SceneManager.CurrentSceneLevelFileName);
         Assert.Empty(Engine.Exceptions);
@@ -353,7 +352,7 @@ public class MenuTests
 
         WinLevel();
         Assert.Equal("house_on", Get<UI2DSprite>("House0").sprite2D.name);
-        Assert.Equal(1, Posted("Play_HouseOn"));
+        Assert.Equal(1, Play.Posted("Play_HouseOn"));
         Play.Wait(3f);
         Assert.True(Go("NextLevelUIButton").activeSelf);
         Play.Do("key Escape");
@@ -438,7 +437,7 @@ public class MenuTests
         SceneManager.Inst.LoadScene("Credits");
         Play.Wait(4f);
         Assert.Null(Go("MainMenuRoot"));
-        Assert.Equal(1, Posted("Play_Credits"));
+        Assert.Equal(1, Play.Posted("Play_Credits"));
         Assert.Equal(1f, Get<UILabel>("CreditsTitle").alpha);
         Assert.Equal("Thanks for playing", Get<UILabel>("CreditLine0").text);
         Play.Do("click CreditsBackButton");
@@ -448,7 +447,7 @@ public class MenuTests
         Play.Do("click CreditsBackButton");
         Assert.False(Go("Credits").activeSelf);
         Play.Wait(1.1f);
-        Assert.Equal(1, Posted("Stop_Credits"));
+        Assert.Equal(1, Play.Posted("Stop_Credits"));
         Play.Wait(4f);
         Assert.NotNull(Go("MainMenuRoot"));
         Assert.Null(Go("CreditsRoot"));
@@ -483,7 +482,7 @@ public class MenuTests
         Assert.Equal(0f, Get<UILabel>("SlideText1").alpha);
 
         Play.Do("key Escape");
-        Assert.Equal(1, Posted("Play_UIExit"));
+        Assert.Equal(1, Play.Posted("Play_UIExit"));
         Play.Wait(4f);
         Assert.NotNull(Go("MainMenuRoot"));
         Assert.Null(Go("SlideShowRoot"));

@@ -47,14 +47,6 @@ public class NavigationTests
         return g;
     }
 
-    // Boots the start and enters its second level, built with extras added to its world.
-    static void Level(Action<GameObject> extra = null)
-    {
-        Play.Boot();
-        Engine.RegisterScene(Scenes.Levels[1], () => { Scenes.BuildLevel(1); if (extra != null) extra(GameObject.Find("World")); });
-        Play.EnterLevel(1);
-    }
-
     static T Node<T>(GameObject world, string name, Vector3 dir, params NavNode[] links) where T : NavNode
     {
         GameObject g = Scenes.Obj(name, world, dir.normalized * 5f);
@@ -115,7 +107,7 @@ public class NavigationTests
     [Fact]
     public void ATapOnTheWorldWalksThePlayerAlongTheCheapestRoute()
     {
-        Level();
+        Play.Level();
         Play.Do("tap BatteryNode");
         Assert.True(Play.Logged("PostEvent Play_TapValid"));
         Assert.Equal("StartNode,BatteryNode", Path());
@@ -163,7 +155,7 @@ public class NavigationTests
     [Fact]
     public void RoutesAndClosestNodesFollowTheirRules()
     {
-        Level();
+        Play.Level();
         NodePathTraverser t = P.NodePathTraverser;
         NavNode start = N("StartNode"), battery = N("BatteryNode"), plug = N("PlugNode"), town = N("TownNode");
         Assert.Equal(new[] { battery, start, plug, town }, t.CheapestNodesForRoute(battery, town));
@@ -179,7 +171,7 @@ public class NavigationTests
     [Fact]
     public void OnlyAFreePlayerIsRoutedAndAPathlessOneStartsFromTheNodeNearIt()
     {
-        Level();
+        Play.Level();
         Play.Do("tap BatteryNode");
         P.SetOnMovingCart(true);
         Play.Do("tap PlugNode");
@@ -199,7 +191,7 @@ public class NavigationTests
     public void AGateOpensAndClosesWhenAtRestAndCutsAPathThroughIt()
     {
         DoorNode gate = null;
-        Level(w =>
+        Play.Level(w =>
         {
             gate = Node<DoorNode>(w, "GateNode", new Vector3(-4f, 1f, -2.8f), N("PlugNode"));
             Node<NavNode>(w, "BeyondNode", new Vector3(-3.5f, 3.5f, -1.5f), gate);
@@ -263,7 +255,7 @@ public class NavigationTests
         DoorTeleportNode door = null;
         NavNode exit = null;
         GameObject world2 = null;
-        Level(w =>
+        Play.Level(w =>
         {
             GameObject.Find("LevelManager").GetComponent<LevelManager>().playerPrefab = FullPlayer();
             door = Node<DoorTeleportNode>(w, "TeleportNode", new Vector3(2f, 2f, -4.2f), N("StartNode"));
@@ -292,7 +284,7 @@ public class NavigationTests
     public void AFanTurnsAQuarterOnEachArrivalAndItsSoundFollowsTheLevel()
     {
         FanNode fan = null;
-        Level(w =>
+        Play.Level(w =>
         {
             fan = Node<FanNode>(w, "FanNode", new Vector3(0f, -3f, -4f), N("StartNode"));
             fan.MyFan = Scenes.Obj("Fan", fan.gameObject);
@@ -331,7 +323,7 @@ public class NavigationTests
     {
         NavNode a = null, b = null;
         DynamicLink linkB = null;
-        Level(w =>
+        Play.Level(w =>
         {
             a = Node<NavNode>(w, "LinkA", new Vector3(1.5f, 2.5f, -4f), N("StartNode"));
             b = Node<NavNode>(w, "LinkB", new Vector3(3.5f, 2.5f, -3f));
@@ -388,7 +380,7 @@ public class NavigationTests
     public void TheUseItemNodeUsesTheItemThePlayerPlacesOnIt()
     {
         CarbonSourceNode node = null;
-        Level(w =>
+        Play.Level(w =>
         {
             node = Node<CarbonSourceNode>(w, "CarbonNode", new Vector3(3f, -3f, -2.8f), N("BatteryNode"));
             node.EnergyCubePrefab = Engine.Prefab(() => Scenes.Obj("Cube").AddComponent<EnergyCube>().gameObject);
@@ -420,7 +412,7 @@ public class NavigationTests
     public void PlayerExtrasFollowThePlayerAndTheWorld()
     {
         GameObject marker = null, crank = null, segment = null;
-        Level(w =>
+        Play.Level(w =>
         {
             GameObject.Find("LevelManager").GetComponent<LevelManager>().playerPrefab = FullPlayer();
             Scenes.Obj("WinAnimation", GameObject.Find("LevelManager")).AddComponent<PlayerWinAnimation>();

@@ -31,4 +31,15 @@ public static class Play
     }
 
     public static bool Logged(string text) { return Engine.Log.Any(l => l.Contains(text)); }
+
+    public static int Posted(string eventName) { return AkSoundEngine.Posted.Count(e => e.eventName == eventName); }
+
+    /// <summary>Boots the start and enters its second level, built with extras added to its world.</summary>
+    public static GameObject Level(Action<GameObject> extra = null)
+    {
+        Boot();
+        if (extra != null) Engine.RegisterScene(Scenes.Levels[1], () => { Scenes.BuildLevel(1); extra(GameObject.Find("LevelRoot2").transform.Find("World").gameObject); });
+        EnterLevel(1);
+        return LevelManager.Inst.world;
+    }
 }

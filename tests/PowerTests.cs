@@ -16,7 +16,6 @@ public class PowerTests
     static T Get<T>(string n) where T : Component { return F(n).GetComponent<T>(); }
     static T One<T>() where T : UObject { return UObject.FindObjectOfType<T>(); }
     static T Add<T>(string n, GameObject parent = null, Vector3 at = default(Vector3)) where T : Component { return O(n, parent, at).AddComponent<T>(); }
-    static int Posted(string e) { return AkSoundEngine.Posted.Count(p => p.eventName == e); }
     static Player Sam { get { return LevelManager.Inst.PlayerInst; } }
     static bool Town { get { return Get<TownNode>("TownNode").bPowered; } }
     static Material Mat(Color c) { return new Material((Shader)null) { color = c }; }
@@ -35,12 +34,7 @@ public class PowerTests
     }
 
     // The start's second level with what the test adds, entered through the scene manager.
-    static void Level(Action build)
-    {
-        Play.Boot();
-        Engine.RegisterScene(Scenes.Levels[1], () => { Scenes.BuildLevel(1); world = F("World"); build(); });
-        Play.EnterLevel(1);
-    }
+    static void Level(Action build) { Play.Level(w => { world = w; build(); }); }
 
     // A node on the world with its visual, linked to StartNode, as the start makes them.
     static T Node<T>(string n, Vector3 at) where T : NavNode
@@ -106,7 +100,7 @@ public class PowerTests
         Assert.Same(F("PlugNodeVisual").transform, battery.transform.parent);
         Assert.Same(battery, Get<ItemHolder>("PlugNode").Item);
         Assert.True(!Sam.animator.GetBool("IsCarrying1Hander") && Get<PowerSource>("PlugNode").IsPowered && Town);
-        Assert.True(LevelManager.Inst.isWon && Posted("Play_LevelWin") == 1);
+        Assert.True(LevelManager.Inst.isWon && Play.Posted("Play_LevelWin") == 1);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -123,7 +117,7 @@ public class PowerTests
         });
         var battery = Get<BatteryPowerSource>("Battery");
         var plug = Get<ItemHolder>("PlugNode");
-        int loops = Posted("Play_BatteryChargedLoop");
+        int loops = Play.Posted("Play_BatteryChargedLoop");
         Assert.True(battery.numCharges == 1 && loops > 0);
 
         Arrive("BatteryNode");
@@ -146,7 +140,7 @@ public class PowerTests
         Assert.Contains(AkSoundEngine.Stopped, e => e.eventName == "Play_BatteryChargedLoop");
 
         Arrive("BatteryNode");
-        Assert.True(battery.numCharges == 1 && Posted("Play_BatteryChargedLoop") > loops);
+        Assert.True(battery.numCharges == 1 && Play.Posted("Play_BatteryChargedLoop") > loops);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -199,7 +193,7 @@ public class PowerTests
         Assert.True(hubPower.IsPowered && !hubTown.bPowered);
         Play.Wait(1.2f);
         Assert.True(hubTown.bPowered && ons == 1 && glow.enabled && glow.material.color.a > 0.99f && Get<MeshRenderer>("GlowB").enabled);
-        Assert.True(Get<Animator>("GateAnim").GetBool("Open") && Posted("Play_GateOpen") == 1 && Get<BoxCollider>("Gizmo").enabled);
+        Assert.True(Get<Animator>("GateAnim").GetBool("Open") && Play.Posted("Play_GateOpen") == 1 && Get<BoxCollider>("Gizmo").enabled);
         Assert.True(F("OnLine(Clone)") && !F("OffLine(Clone)"));
         Play.Wait(2f);
         Assert.True(F("Proton(Clone)") && !LevelManager.Inst.isWon);
@@ -330,7 +324,7 @@ public class PowerTests
         Assert.Equal("1000", Pips());
         holder.SendMessage("OnTutorialLock");
         Arrive("WasteNode");
-        Assert.True(Posted("Play_WasteAdd") == 0 && Sam.rightHand.GetComponentInChildren<WastePellet>());
+        Assert.True(Play.Posted("Play_WasteAdd") == 0 && Sam.rightHand.GetComponentInChildren<WastePellet>());
 
         holder.SendMessage("OnTutorialUnlock");
         for (int n = 1; n <= 4; n++)
@@ -338,13 +332,13 @@ public class PowerTests
             if (n > 1) Sam.GiveItem(((GameObject)UObject.Instantiate(pellet)).GetComponent<ItemToCarry>());
             Arrive("WasteNode", n < 4 ? 1f : 3f);
             if (n == 4) break;
-            Assert.True(Posted("Play_WasteAdd") == n && Sam.animator.GetBool("WasteToEnergyDeposit"));
+            Assert.True(Play.Posted("Play_WasteAdd") == n && Sam.animator.GetBool("WasteToEnergyDeposit"));
             Sam.SendMessage("AttachItemToHolder");
             Play.Wait(0.1f);
-            Assert.True(!Sam.rightHand.GetComponentInChildren<WastePellet>() && Posted("Play_Grind") == n && plant.GetWasteCount() == n && plant.IsPowered == (n == 3));
+            Assert.True(!Sam.rightHand.GetComponentInChildren<WastePellet>() && Play.Posted("Play_Grind") == n && plant.GetWasteCount() == n && plant.IsPowered == (n == 3));
         }
         Assert.Equal("0001", Pips());
-        Assert.True(Town && Posted("Play_WasteAdd") == 3 && holder.HasItem());
+        Assert.True(Town && Play.Posted("Play_WasteAdd") == 3 && holder.HasItem());
 
         F("PlantAnim").SendMessage("OnDoorClose");
         Assert.Same(holder.transform, F("DoorFX(Clone)").transform.parent);
@@ -430,7 +424,7 @@ public class PowerTests
             Assert.True(pump.numPumps == n && Mathf.Abs(1f - n / 3f - tint.color.r) < 0.01f);
         }
         Play.Wait(1f);
-        Assert.True(drain.IsPowered && Get<Animator>("DrainAnim").GetBool("Open") && Posted("Play_DrainOpen") == 1);
+        Assert.True(drain.IsPowered && Get<Animator>("DrainAnim").GetBool("Open") && Play.Posted("Play_DrainOpen") == 1);
 
         spring.TurnOffPower();
         Play.Wait(2f);
