@@ -25,7 +25,7 @@ public class CreatureTests
     static GameObject Creature(GameObject world, string name, Vector3 position, params string[] triggers)
     {
         GameObject g = Obj(name, world, position);
-        g.transform.rotation = Quaternion.LookRotation(Vector3.back, position.normalized);
+        g.transform.rotation = Quaternion.LookRotation(-Vector3.forward, position.normalized);
         Add<BoxCollider>(g).size = Vector3.one;
         Animator a = Add<Animator>(g);
         a.AddState("Start", 1f, true);

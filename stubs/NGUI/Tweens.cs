@@ -29,7 +29,6 @@ public abstract class UITweener : MonoBehaviour
     protected abstract void Apply(float factor);
 
     /// <summary>Adds a callback run once when the tween ends.</summary>
-    public void AddOnFinished(EventDelegate.Callback callback) { EventDelegate.Add(onFinished, callback, true); }
 
     void Update()
     {

@@ -58,7 +58,6 @@ namespace UnityEngine
         public static void Log(object message, Object context = null) { Write(Convert.ToString(message)); }
         public static void LogWarning(object message, Object context = null) { Write("Warning: " + message); }
         public static void LogError(object message, Object context = null) { Write("Error: " + message); }
-        public static void LogException(Exception e) { Write("Exception: " + e); }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
 
@@ -96,7 +95,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 

@@ -80,7 +80,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { vectors[name] = value; }
         public Color GetColor(string name) { Vector4 v; return vectors.TryGetValue(name, out v) ? (Color)v : Color.clear; }
         public void SetVector(string name, Vector4 value) { vectors[name] = value; }
-        public Vector4 GetVector(string name) { Vector4 v; return vectors.TryGetValue(name, out v) ? v : Vector4.zero; }
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { float f; return floats.TryGetValue(name, out f) ? f : 0f; }
         public void SetTextureOffset(string name, Vector2 offset) { Vector4 st = ST(name); textures[name] = new Vector4(st.x, st.y, offset.x, offset.y); }
@@ -239,9 +238,7 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         [SerializeField] List<Vector3> m_Positions = new List<Vector3> { Vector3.zero, Vector3.zero };
-        [SerializeField] bool m_UseWorldSpace = true;
 
-        public bool useWorldSpace { get { return m_UseWorldSpace; } set { m_UseWorldSpace = value; } }
 
         /// <summary>Stand-in-only: the points as set.</summary>
         public IList<Vector3> positions { get { return m_Positions.AsReadOnly(); } }
@@ -263,12 +260,8 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] float m_Intensity = 1f;
-        [SerializeField] float m_Range = 10f;
 
         public Color color { get { return m_Color; } set { m_Color = value; } }
-        public float intensity { get { return m_Intensity; } set { m_Intensity = value; } }
-        public float range { get { return m_Range; } set { m_Range = value; } }
     }
 
     /// <summary>
@@ -304,7 +297,6 @@ namespace UnityEngine
         public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
 
         public bool isPlaying { get { Simulate(); return playing; } }
-        public bool isStopped { get { Simulate(); return !playing; } }
         public int particleCount { get { Simulate(); return deaths.Count; } }
         public bool IsAlive() { Simulate(); return playing || deaths.Count > 0; }
 
