@@ -1,5 +1,5 @@
 // A plain stand-in of the Unity engine's maths types (vectors, quaternions, matrices, colours,
-// bounds, rays, rects, random numbers), written for this project's scripts from the way they call
+// bounds, rays, random numbers), written for this project's scripts from the way they call
 // them. It is not the engine's code. Unity's conventions are kept: left-handed, Y up, angles in
 // degrees, Quaternion.Euler applies Z, then X, then Y.
 using System;
