@@ -281,9 +281,12 @@ public class BELMETOGizmo : MonoBehaviour {
 		//If the game is paused then the Gizmo's rotation will be disabled.
 		if(LevelManager.isGamePaused())
 		{
-			// Pausing clears the input flag without shrinking the handles; Grow is played again
-			// after unpausing.
-			TemporarilyDisabled = false;
+			// Pausing shrinks the handles as walking does; Grow is played again after unpausing.
+			if(TemporarilyDisabled)
+			{
+				TemporarilyDisabled = false;
+				Shrink();
+			}
 			return;
 		}
 		else

@@ -15,21 +15,21 @@ public abstract class CarController : MonoBehaviour
 			if(car.controller != null)
 			{
 				Debug.LogWarning("Car " + car.name + " already has a controller");
+				enabled = false;
 			}
 			else
 			{
 				car.controller = this;
 			}
+
+			// Calls Start on the car so the car has its spline position before subclasses read it.
+			car.Start();
 		}
 		else
 		{
 			Debug.LogWarning("CarController " + name + " does not have a car assigned to it, disabling");
             enabled = false;
 		}
-
-		// Calls Start on the car so the car has its spline position before subclasses read it.
-		// This call comes after the null check but still runs when car is null.
-		car.Start();
 	}
 	
 	public virtual void OnPoweredOn()

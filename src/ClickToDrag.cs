@@ -66,9 +66,10 @@ public class ClickToDrag : MonoBehaviour {
             }
             else
             {
-                // A blocked move shifts the drag origin so the rotation does not jump once the
-                // path is clear again.
+                // A blocked move shifts the drag origin and keeps the rotation reached, so the
+                // rotation does not jump once the path is clear again.
                 startPos = startPos - lookDif;
+                startRot = rotTarget.transform.rotation.eulerAngles;
             }
         }
     }

@@ -113,7 +113,8 @@ public class DoorTeleportNode : NavNode
         _player.enableMovement();
         _player.enabled = true;
 
-        _player.World = exitWorldTarget;
+        if (exitWorldTarget)
+            _player.World = exitWorldTarget;
 
         canNavigate = true;
 

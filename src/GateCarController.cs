@@ -57,9 +57,9 @@ public class GateCarController : CarController {
     {
         base.OnPoweredOff();
 
-        // A car that has reached an end has already called EndMovement, so it is not stopped
-        // twice.
-        if(!EndReached)
+        // A car that has reached an end or waits at a gate has already called EndMovement, so it
+        // is not stopped twice.
+        if(!EndReached && !BlockingGate)
         {
             car.EndMovement();
         }
@@ -87,10 +87,11 @@ public class GateCarController : CarController {
     }
 
     /// <summary>
-    /// Starts again as soon as the gate opens, whether or not there is power.
+    /// Starts again as soon as the gate opens if there is power; else power-on picks it up later.
     /// </summary>
     public override void OnGateOpened(CarPathGateNode OpenGate)
     {
+        if(!car.IsPowered) return;
         OpenGate.SetOpenGateListener(null);
         BlockingGate = null;
         car.StartMovement();

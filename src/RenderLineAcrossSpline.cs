@@ -76,7 +76,7 @@ public class RenderLineAcrossSpline : MonoBehaviour
         props.Add("to", numSegments);
 
         props.Add("time", animateOnDuration);
-        props.Add("ease", iTween.EaseType.easeInOutCubic);
+        props.Add("easetype", iTween.EaseType.easeInOutCubic);
 
         props.Add("onupdate", "OnTweenUpdated");
 

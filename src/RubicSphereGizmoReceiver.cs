@@ -37,7 +37,7 @@ public class RubicSphereGizmoReceiver : GizmoReceiver
         	AkSoundEngine.PostEvent("Play_Rubic_World_Open", gameObject);
             // The lift is tweened in local space, and islocal is also set on the return to the
             // recorded position.
-            iTween.MoveTo(_targetGameObject, iTween.Hash("y", MoveRotatableTo.y, "x", MoveRotatableTo.x, "z", MoveRotatableTo.z, "time", MoveAwayTime, "islocal", true, "ease", iTween.EaseType.easeInSine));
+            iTween.MoveTo(_targetGameObject, iTween.Hash("y", MoveRotatableTo.y, "x", MoveRotatableTo.x, "z", MoveRotatableTo.z, "time", MoveAwayTime, "islocal", true, "easetype", iTween.EaseType.easeInSine));
         }
 
         if (OpenParticles)
@@ -58,7 +58,7 @@ public class RubicSphereGizmoReceiver : GizmoReceiver
         if(MoveRotatableAwayBeforeRotate)
         {
         	AkSoundEngine.PostEvent("Play_Rubic_World_Close", gameObject);
-            iTween.MoveTo(_targetGameObject, iTween.Hash("y", _originalRotationObjectPosition.y, "x", _originalRotationObjectPosition.x, "z", _originalRotationObjectPosition.z, "time", MoveAwayTime, "islocal", true, "ease", iTween.EaseType.easeInSine));
+            iTween.MoveTo(_targetGameObject, iTween.Hash("y", _originalRotationObjectPosition.y, "x", _originalRotationObjectPosition.x, "z", _originalRotationObjectPosition.z, "time", MoveAwayTime, "islocal", true, "easetype", iTween.EaseType.easeInSine));
         	StartCoroutine(PlayCombineSound());
         	
         }

@@ -185,18 +185,16 @@ public class TouchEventManager : MonoBehaviour
 
             foreach (RaycastHit hit in hits)
             {
-                // Only the first cloaking hit in the returned array is used, and RaycastAll does
-                // not sort by distance.
-                if (GetHitGameObject(hit).GetComponent<TouchCloak>())
+                // The nearest cloaking hit is used, as RaycastAll does not sort by distance.
+                if (GetHitGameObject(hit).GetComponent<TouchCloak>() && (!isCloaked || hit.distance < touchCloakingDistance))
                 {
                     isCloaked = true;
                     touchCloakingDistance = hit.distance;
-                    break;
                 }
             }
 
             float distance = float.PositiveInfinity;
-            int priority = 0;
+            int priority = int.MinValue;
 
             TouchHit = hits[0];
 
@@ -207,8 +205,7 @@ public class TouchEventManager : MonoBehaviour
                     TouchPriority tp = GetHitGameObject(hit).GetComponent<TouchPriority>();
                     int hitPriority = tp ? tp.Priority : 0;
 
-                    // Higher priority wins, and the nearer hit breaks ties; a hit with priority
-                    // below 0 can never be picked.
+                    // Higher priority wins, and the nearer hit breaks ties.
                     if (hitPriority > priority || (hitPriority == priority && hit.distance < distance))
                     {
                         distance = hit.distance;

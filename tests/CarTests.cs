@@ -261,6 +261,42 @@ public class CarTests
     }
 
     [Fact]
+    public void AGateCarWaitingAtAGateStopsOnceAndGoesOnWhenTheGateOpensOnlyWithPower()
+    {
+        GateCarController cart = null;
+        CarPathGateNode gate = null;
+        Play.Level(w => { CarPath path = Track(w); cart = MakeCar<GateCarController>(path, 0f); gate = Gate(path, 0.5f); });
+        Power(cart.car);
+        Play.Wait(2f);
+        Power(cart.car, false);
+        Assert.Equal(1, Play.Posted("Stop_CarMove"));
+        Power(gate.GetComponent<DoorPowerSource>());
+        Play.Wait(2.5f);
+        Assert.Equal(0.45f, cart.car.GetSplinePosition(), 3);
+        Power(cart.car);
+        Play.Wait(2.5f);
+        Assert.Equal(1f, cart.car.GetSplinePosition());
+    }
+
+    [Fact]
+    public void ACarIsDrivenByItsFirstControllerOnlyAndAControllerWithNoCarIsSwitchedOff()
+    {
+        PingPongCarController cart = null;
+        DragCarController lone = null;
+        Play.Level(w =>
+        {
+            cart = MakeCar<PingPongCarController>(Track(w), 0.2f);
+            Scenes.Add<PingPongCarController>(cart.gameObject).car = cart.car;
+            lone = Scenes.Add<DragCarController>(Scenes.Obj("NoCar", w));
+        });
+        Assert.True(Engine.Exceptions.Count == 0 && !lone.enabled);
+        Power(cart.car);
+        float from = cart.car.GetSplinePosition();
+        for (int i = 0; i < 10; i++) Engine.Frame(Program.FrameTime);
+        Assert.Equal(10f * Program.FrameTime * cart.AdvanceSpeed, cart.car.GetSplinePosition() - from, 4);
+    }
+
+    [Fact]
     public void APoweredPingPongCarShuttlesTurningAtAClosedGateAndAtTheEnd()
     {
         PingPongCarController cart = null;
@@ -310,6 +346,18 @@ public class CarTests
     }
 
     [Fact]
+    public void PausingShrinksAGizmosHandlesAndResumingGrowsThemAgain()
+    {
+        BELMETOGizmo gizmo = null;
+        Play.Level(w => { gizmo = Gizmo(w); gizmo.GetComponent<GizmoPowerSource>().startPowered = true; });
+        Play.Wait(1f);
+        int extends = Play.Posted("Play_GizmoExtend"), retracts = Play.Posted("Play_GizmoRetract");
+        for (int i = 0; i < 2; i++) { Time.timeScale = 0f; Engine.Frame(Program.FrameTime); Time.timeScale = 1f; Play.Wait(1f); }
+        Assert.Equal(new[] { extends + 2, retracts + 2 }, new[] { Play.Posted("Play_GizmoExtend"), Play.Posted("Play_GizmoRetract") });
+        Assert.Equal(Vector3.one, gizmo.GizmoHandles.transform.localScale);
+    }
+
+    [Fact]
     public void TurningAGizmoAcrossTheLeftOfItsCentreCountsOnlyTheAngleTurned()
     {
         BELMETOGizmo gizmo = null;
@@ -335,13 +383,16 @@ public class CarTests
         Play.Wait(1f);
         ArcballRotation arcball = world.GetComponent<ArcballRotation>();
         Vector2[] arc = Arc(Screen(gizmo), 0f, 90f, 9);
-        Finger(Enumerable.Repeat(arc[0], 40).Concat(arc).ToArray(), () =>
+        Finger(Enumerable.Repeat(arc[0], 15).Concat(arc).ToArray(), () =>
         {
-            Assert.True(arcball.LockRotation && piece.transform.localPosition == piece.MoveRotatableTo);
+            Assert.True(arcball.LockRotation);
+            Assert.InRange(piece.transform.localPosition.z, -1.6f, -1.1f); // easing in: partway after 0.8 s of 1
             Assert.Equal(270f, piece.transform.localEulerAngles.z, 1);
         });
         Assert.True(Play.Posted("Play_Rubic_World_Open") == 1 && Play.Posted("Play_Rubic_World_Close") == 1 && !arcball.LockRotation);
-        Play.Wait(0.6f);
+        Play.Wait(0.3f);
+        Assert.True(piece.transform.localPosition.z < -1.2f); // the return eases in too
+        Play.Wait(0.3f);
         Assert.Equal(1, Play.Posted("Play_Rubic_World_Combine"));
         Play.Wait(1f);
         Assert.Equal(Vector3.zero, piece.transform.localPosition);

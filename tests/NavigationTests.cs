@@ -88,17 +88,21 @@ public class NavigationTests
     [InlineData("", "Near")]               // the nearest hit
     [InlineData("priority", "Far")]        // a higher priority beats a nearer hit
     [InlineData("priority cloak", "Near")] // nothing behind a cloak is hit
+    [InlineData("priority cloaks", "Near")] // the nearest cloak counts, whatever the hits' order
+    [InlineData("negative", "Near")]       // a priority below 0 on the only hit
     [InlineData("body", "Body")]           // the rigidbody's object before the collider's
     public void TheTouchGoesToTheUncloakedHighestPriorityNearestHit(string setup, string receiver)
     {
         SmallScene(() =>
         {
+            if (setup.Contains("cloaks")) Box("BackCloak", 3f).AddComponent<TouchCloak>();
             GameObject body = Scenes.Obj("Body");
             body.AddComponent<TouchLog>();
             GameObject near = Box("Near", -5f, setup.Contains("body") ? body : null);
             if (setup.Contains("body")) body.AddComponent<Rigidbody>().isKinematic = true;
             if (setup.Contains("priority")) Box("Far", 0f).AddComponent<TouchPriority>().Priority = 1;
             if (setup.Contains("cloak")) Box("Cloak", -2f).AddComponent<TouchCloak>();
+            if (setup.Contains("negative")) near.AddComponent<TouchPriority>().Priority = -1;
         });
         Program.Tap(Centre);
         Assert.Equal(new[] { receiver + " tap" }, TouchLog.Got.Where(s => s.EndsWith("tap")));
@@ -249,8 +253,10 @@ public class NavigationTests
         });
     }
 
-    [Fact]
-    public void ATeleportDoorSinksAndMovesThePlayerOntoItsTarget()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)] // a target in the same world, no exit world named: the player walks on from it
+    public void ATeleportDoorSinksAndMovesThePlayerOntoItsTarget(bool otherWorld)
     {
         DoorTeleportNode door = null;
         NavNode exit = null;
@@ -260,11 +266,11 @@ public class NavigationTests
             GameObject.Find("LevelManager").GetComponent<LevelManager>().playerPrefab = FullPlayer();
             door = Node<DoorTeleportNode>(w, "TeleportNode", new Vector3(2f, 2f, -4.2f), N("StartNode"));
             Scenes.Obj("TeleportMesh", door.gameObject).AddComponent<MeshRenderer>();
-            world2 = Scenes.Obj("World2");
-            exit = Node<NavNode>(world2, "ExitNode", Vector3.up);
+            world2 = otherWorld ? Scenes.Obj("World2") : w;
+            exit = Node<NavNode>(world2, "ExitNode", Vector3.up, otherWorld ? new NavNode[0] : new[] { N("TownNode") });
             Scenes.Obj("ExitMesh", exit.gameObject).AddComponent<MeshRenderer>().enabled = false;
             door.targetDoorNode = exit;
-            door.exitWorldTarget = world2;
+            if (otherWorld) door.exitWorldTarget = world2;
         });
         Play.Do("tap TeleportNode");
         Play.Wait(3f);
@@ -277,6 +283,16 @@ public class NavigationTests
         Assert.Equal(exit.transform.position, P.transform.position);
         Assert.Equal("ExitNode", Path());
         Assert.Equal(exit, P.lastNodeStoppedAt);
+        door.SendMessage("exit"); // the door's animation event
+        Play.Wait(3.5f);
+        Assert.True(door.CanNavigate());
+        if (!otherWorld)
+        {
+            Play.Do("tap TownNode");
+            Play.Wait(6f);
+            Assert.Equal("TownNode", P.transform.parent.name);
+        }
+        Assert.Equal(world2, P.World);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -458,6 +474,18 @@ public class NavigationTests
         Input.SetMousePosition(at);
         Play.Wait(0.2f);
         Assert.Equal(turned, crank.transform.rotation);
+        // a turn blocked by a Collidable below the player keeps the rotation reached and goes on from it
+        GameObject wall = Scenes.Obj("Wall", null, P.transform.position - new Vector3(0f, 0.5f, 0f), "Collidable");
+        wall.AddComponent<BoxCollider>().size = new Vector3(1f, 0.4f, 1f);
+        Input.SetMouseButton(0, true);
+        foreach (float dy in new[] { 0f, 100f, 200f, 210f })
+        {
+            wall.SetActive(dy == 200f);
+            Input.SetMousePosition(at + new Vector2(0f, dy));
+            Engine.Frame(Program.FrameTime);
+        }
+        Input.SetMouseButton(0, false);
+        Assert.Equal(24.8f, Quaternion.Angle(Quaternion.identity, crank.transform.rotation), 0);
 
         LevelManager.Inst.Win();
         Assert.True(P.animator.GetBool("levelWin"));
