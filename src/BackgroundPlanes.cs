@@ -6,15 +6,15 @@ public class BackgroundPlanes : MonoBehaviour
     public SpriteRenderer backgroundClean, backgroundDirty, foregroundClean, foregroundDirty;
 
     /// <summary>
-    /// Only layerOrderEnd is initialized, so layerOrderStart is 0. CleanUp puts all four sprites at
-    /// order 0. Remove puts the clean sprites at 2 and the dirty ones at 1.
+    /// Only layerOrderEnd is initialized, so layerOrderStart is 0. CleanUp puts the clean sprites at
+    /// order 1 and the dirty ones at 0. Remove puts the clean sprites at 2 and the dirty ones at 1.
     /// </summary>
     private int layerOrderStart, layerOrderEnd = 1;
     public float duration = 1.0f, delay;
 
 	public void CleanUp()
     {
-        SetLayerOrder(layerOrderStart, 0);
+        SetLayerOrder(layerOrderEnd, 0);
 
         // Only the clean sprites fade, to alpha 1, over the dirty ones.
         ColorFader(backgroundClean, 1f, "SetCleanBgColor");

@@ -137,9 +137,8 @@ public class HerdFollower : MonoBehaviour
         Vector3 Normal = (CastPos - World.transform.position).normalized;
         CastPos += Normal * CastingOffset; // We know this will be inside the sphere, so we pull it to the earth.
         int GroundMask = 1 << LayerMask.NameToLayer("Ground");
-        // Mask is -GroundMask, the negative of the Ground bit, not that bit alone; the ray runs 99
-        // units inward.
-        if (Physics.Raycast(CastPos, -Normal, out RaycastInfo, 99, -GroundMask))
+        // Mask is the Ground bit alone; the ray runs 99 units inward.
+        if (Physics.Raycast(CastPos, -Normal, out RaycastInfo, 99, GroundMask))
         {
             return RaycastInfo.point;
         }

@@ -64,7 +64,7 @@ public class ItemHolder : MonoBehaviour
         }
         else
         {
-            // The player's item is taken only when placement is allowed, so HasItem stays true.
+            // The player's item is taken only when placement is allowed; otherwise HasItem stays false.
             Item = allowItemPlacement ? PlayerInst.GetItemOfType(PickupItemType) : null;
 
             if (allowItemPlacement && Item != null)

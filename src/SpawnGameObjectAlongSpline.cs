@@ -67,9 +67,8 @@ public class SpawnGameObjectAlongSpline : MonoBehaviour {
 		
 		if(_world != null)
 		{
-			// The push direction comes from the instance's current position, so each update builds
-			// on the last one.
-			Vector3 splineFromWorld = (_instance.transform.position) - _world.transform.position;
+			// The push direction runs from the world's centre through the spline point.
+			Vector3 splineFromWorld = position - _world.transform.position;
 			// The position is only set when a world exists; without one the instance stays where
 			// it was made.
 			_instance.transform.position = position + (splineFromWorld* offsetFromWorld);	

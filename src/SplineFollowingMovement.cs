@@ -104,9 +104,8 @@ public class SplineFollowingMovement : MonoBehaviour
         Vector3 Normal = transform.position - World.transform.position;
         int GroundMask = 1 << LayerMask.NameToLayer("Ground");
         Vector3 CastPos = transform.position + Normal * CastingOffset;
-        // Mask is -GroundMask, the negative of the Ground bit; on a miss the position is left
-        // unchanged.
-        if (Physics.Raycast(CastPos, -Normal, out RaycastInfo, 99, -GroundMask))
+        // Mask is the Ground bit alone; on a miss the position is left unchanged.
+        if (Physics.Raycast(CastPos, -Normal, out RaycastInfo, 99, GroundMask))
         {
             transform.position = RaycastInfo.point;
         }

@@ -185,6 +185,7 @@ public class TutorialManager : MonoBehaviour
 		else
 		{
 			SequenceActive = false;
+			Dialog.Close();
 		}
 	}
 

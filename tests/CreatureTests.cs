@@ -570,4 +570,47 @@ public class CreatureTests
         Assert.True(Play.Posted("Play_Steam") == 1 && Play.Posted("Stop_Steam") == 1);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void SplineCopyPushedAwayFromTheWorldStaysPutWhenUpdatedEveryFrame()
+    {
+        SpawnGameObjectAlongSpline sign = null;
+        GameObject stone = Engine.Prefab(() => Obj("Stone"));
+        Level(world =>
+        {
+            sign = Add<SpawnGameObjectAlongSpline>(Obj("Sign", world));
+            sign.spline = Path(world, "Line", new Vector3(-4f, 0f, -6f), new Vector3(4f, 0f, -6f));
+            sign.prefab = stone;
+            sign.offsetFromWorld = 1f;
+            sign.updateEveryFrame = true;
+        });
+        Play.Wait(1f);
+        Vector3 point = sign.spline.GetPositionOnSpline(0f);
+        Vector3 expected = point + (point - LevelManager.Inst.world.transform.position);
+        Assert.True((expected - sign.transform.GetChild(0).position).magnitude < 1e-3f, sign.transform.GetChild(0).position.ToString());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void WalkersAndHerdsSnapToTheGroundLayerNotToATriggerOnAHigherLayer()
+    {
+        HerdLeader herd = null;
+        Level(world =>
+        {
+            GameObject ground = Obj("Ground", world), shell = Obj("Shell", world);
+            ground.layer = LayerMask.NameToLayer("Ground");
+            shell.layer = ground.layer + 1;
+            Add<SphereCollider>(ground).radius = 5f;
+            SphereCollider trigger = Add<SphereCollider>(shell);
+            trigger.radius = 6f;
+            trigger.isTrigger = true;
+            WanderingAnimal leader = Animal(world, "Bull", Ring(world, "Ring"), "Play_Stampede");
+            leader.Pauses = false;
+            herd = Herd(world, leader.gameObject, 2);
+        });
+        Play.Wait(1f);
+        foreach (Transform t in herd.HerdMembers.Select(f => f.transform).Append(herd.transform))
+            Assert.Equal(5f, t.position.magnitude, 3);
+        Assert.Empty(Engine.Exceptions);
+    }
 }

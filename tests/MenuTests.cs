@@ -497,12 +497,15 @@ public class MenuTests
         GameObject parent = Scenes.Obj("Parent", null, new Vector3(1f, 0f, 0f));
         parent.transform.rotation = Quaternion.Euler(0f, 90f, 30f);
         GameObject pushed = Scenes.Obj("Pushed", parent, new Vector3(0f, 2f, 1f));
-        pushed.transform.localRotation = Quaternion.identity;
+        GameObject loose = Scenes.Obj("Loose", null, new Vector3(2f, 1f, 0f));   // no parent
+        loose.transform.rotation = pushed.transform.localRotation = Quaternion.Euler(0f, -60f, 45f);   // their own turn does not tilt the push
         OffsetPositionFromCamera offset = Scenes.Add<OffsetPositionFromCamera>(pushed);
-        offset.offset = 3f;
+        Scenes.Add<OffsetPositionFromCamera>(loose).offset = offset.offset = 3f;
         Vector3 start = pushed.transform.position, sight = (start - new Vector3(0f, 0f, -10f)).normalized;
+        Vector3 looseStart = loose.transform.position, looseSight = (looseStart - new Vector3(0f, 0f, -10f)).normalized;
         Engine.Run(0.5f);
         Near(start + sight * 3f, pushed.transform.position);
+        Near(looseStart + looseSight * 3f, loose.transform.position);
         offset.offset = -1f;
         Engine.Frame();
         Near(start - sight, pushed.transform.position);

@@ -458,4 +458,15 @@ public class SceneFlowTests
         Assert.Equal(0.6f, starsInst.bgClose.renderer.material.color.a, 3);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void OnAWinTheCleanBackgroundsAreOrderedOverTheDirtyOnes()
+    {
+        Play.Boot();
+        Play.EnterLevel(0);
+        LevelManager.Inst.Win();
+        BackgroundPlanes p = GameObject.FindObjectOfType<BackgroundPlanes>();
+        Assert.Equal(new[] { 1, 0, 1, 0 }, new[] { p.backgroundClean, p.backgroundDirty, p.foregroundClean, p.foregroundDirty }.Select(s => s.sortingOrder));
+        Assert.Empty(Engine.Exceptions);
+    }
 }

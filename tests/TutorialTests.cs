@@ -299,4 +299,20 @@ public class TutorialTests
         Assert.DoesNotContain(SceneManager.Inst.onSceneUnLoadStarted.GetInvocationList(), d => d.Target is Prompt);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void TheDialogClosesWhenTheLastPromptEnds()
+    {
+        EventPrompt last = null;
+        EnterLevelWith(t =>
+        {
+            Scenes.Add<TutorialManager>(t);
+            last = Step<EventPrompt>(t, "Last");
+        });
+        Assert.True(Dialog.gameObject.activeSelf);
+        last.HandleEvent();
+        Play.Wait(1f);
+        Assert.False(Dialog.gameObject.activeSelf);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
