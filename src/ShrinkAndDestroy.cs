@@ -66,11 +66,12 @@ public class ShrinkAndDestroy : CleanUpTrigger
     
     private void onTweenStart()
     {
+        CleanUpTrigger[] before = GetComponentsInChildren<CleanUpTrigger>();
         instantiateGameObjects(startSpawnPrefabs);
         
-        // Objects spawned at the start are cleaned up straight away; this trigger itself is
-        // skipped so it does not call itself again.
-        TriggerCleanUpOnSpawnedObjects();
+        // Only the objects just spawned are cleaned up straight away; the triggers that were
+        // already here, this one too, were fired along with it.
+        TriggerCleanUpOnSpawnedObjects(before);
     }
     
     private void onTweenComplete()
@@ -83,12 +84,12 @@ public class ShrinkAndDestroy : CleanUpTrigger
         instantiateGameObjects(deathSpawnPrefabs);
     }
     
-    private void TriggerCleanUpOnSpawnedObjects()
+    private void TriggerCleanUpOnSpawnedObjects(CleanUpTrigger[] before)
     {
         CleanUpTrigger[] spawnedObjects = GetComponentsInChildren<CleanUpTrigger>();
         for(int i = 0; i < spawnedObjects.Length; i++)
         {
-            if(spawnedObjects[i].gameObject != gameObject)
+            if(System.Array.IndexOf(before, spawnedObjects[i]) < 0)
                 spawnedObjects[i].TriggerCleanUp();
         }
     }

@@ -20,9 +20,8 @@ public class SpawnGameObject : CleanUpTrigger
     public override void TriggerCleanUp()
     {
         base.TriggerCleanUp();
-        // Only the first particle system found in the copy is stopped.
-        ParticleSystem particle_sys = clonedObject.GetComponentInChildren<ParticleSystem>();
-        if(particle_sys != null)  // turn the particles off of the object
+        // Every particle system in the copy is stopped, as SetParticlesOnWin does.
+        foreach(ParticleSystem particle_sys in clonedObject.GetComponentsInChildren<ParticleSystem>())  // turn the particles off of the object
         {
             particle_sys.enableEmission = false;
         }

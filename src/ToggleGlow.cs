@@ -32,6 +32,7 @@ public class ToggleGlow : Toggleable {
 	public override void On()
 	{
 		base.On();
+		StopAllCoroutines();
 		AlphaTween(1f, TurnOnDuration);
 	}
 	
@@ -39,8 +40,8 @@ public class ToggleGlow : Toggleable {
 	{
 		base.Off();
     	AlphaTween(0f, TurnOffDuration);
-		// The renderers are switched off once the fade-out time has passed. If On runs during that
-		// wait, the glow still ends up hidden.
+		// The renderers are switched off once the fade-out time has passed, unless On runs during
+		// that wait and stops it.
 		StartCoroutine(DisableWithDelay(TurnOffDuration));
 	}
 	
@@ -84,7 +85,7 @@ public class ToggleGlow : Toggleable {
 	{
 		for(int i = 0; i < GlowGameObjects.Length; i++)
 		{
-			// Has no null check, unlike AlphaTween, so a null entry throws here.
+			if(GlowGameObjects[i] == null) continue;
 			GlowGameObjects[i].renderer.enabled = false;
 		}
 	}

@@ -63,9 +63,10 @@ public class UserTapPing : MonoBehaviour
 
 	IEnumerator DestroyParticleOnDeath(GameObject Particle)
 	{
-		// Uses the first ParticleSystem found. Longer-lived child systems are cut off when the
-		// object is destroyed.
-		float lifetime = Particle.GetComponentInChildren<ParticleSystem>().startLifetime;
+		// Waits for the longest-lived of its particle systems.
+		float lifetime = 0f;
+		foreach(ParticleSystem particle_sys in Particle.GetComponentsInChildren<ParticleSystem>())
+			lifetime = Mathf.Max(lifetime, particle_sys.startLifetime);
 		yield return new WaitForSeconds(lifetime);
 	
         Destroy(Particle);

@@ -59,6 +59,7 @@ public class WaterTreatment : ItemToCarry
 
 
                 _treatmentPlant.TurnOffPower();
+                GetComponent<PowerSource>().TurnOffPower();
 
 			}
 		}

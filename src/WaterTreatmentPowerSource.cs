@@ -20,7 +20,8 @@ public class WaterTreatmentPowerSource : ItemPowerSource
 	{
 		_waterTreatment.Pump();
 		
-		// Pumps beyond the requirement call TurnOnPower again, which does nothing once powered.
+		// Pumps beyond the requirement call TurnOnPower again, which does nothing while powered and
+		// powers the pump again after it was out of water.
 		if(CheckCharge() && HasAnyPowerOutputs())
 		{
 			TurnOnPower(this);

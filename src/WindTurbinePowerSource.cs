@@ -55,9 +55,9 @@ public class WindTurbinePowerSource : ItemPowerSource
     private void OnTriggerEnter(Collider other)
     {
         WindCone wind = other.GetComponent<WindCone>();
-        // The check against Contains keeps overlapping triggers of one cone from adding it twice;
-        // one exit then removes it.
-        if (wind && !Winds.Contains(wind))
+        // Listed once per collider entered, so overlapping triggers of one cone keep the wind
+        // until the turbine has left them all.
+        if (wind)
             Winds.Add(wind);
     }
 

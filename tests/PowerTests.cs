@@ -209,6 +209,28 @@ public class PowerTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    /// <summary>A glow skips an empty slot, and a quick re-plug during its fade-out leaves it lit.</summary>
+    [Fact]
+    public void GlowSkipsAnEmptySlotAndStaysLitWhenRepoweredDuringItsFadeOut()
+    {
+        Level(() =>
+        {
+            var lamp = Power<PowerSource>("Lamp", 0f).gameObject;
+            Add<ToggleGlow>("LampGlow", lamp).GlowGameObjects = new[] { null, Mesh("Glow", lamp).gameObject };
+        });
+        var lamp = Get<PowerSource>("Lamp");
+        var glow = Get<MeshRenderer>("Glow");
+        Assert.False(glow.enabled);
+        lamp.TurnOnPower(lamp);
+        Play.Wait(1f);
+        lamp.TurnOffPower();
+        Play.Wait(0.1f);
+        lamp.TurnOnPower(lamp);
+        Play.Wait(1f);
+        Assert.True(lamp.IsPowered && glow.enabled);
+        Assert.Empty(Engine.Exceptions);
+    }
+
     [Fact]
     public void SolarSpearDeploysOnItsSourceAndPowersOnlyInTheSunRays()
     {
@@ -263,8 +285,8 @@ public class PowerTests
         return wind.gameObject;
     }
 
-    [Fact]
-    public void WindTurbinePowersOnlyWhenPlacedFacingTheWindForItsChargeTime()
+    /// <summary>The second level with a wind stand below the start and a turbine as the start item.</summary>
+    static void WindLevel()
     {
         Level(() =>
         {
@@ -275,6 +297,12 @@ public class PowerTests
                 g.AddComponent<WindTurbinePowerSource>().GetComponent<WindTurbine>().fan = Add<FanSpin>("Fan", g);
             });
         });
+    }
+
+    [Fact]
+    public void WindTurbinePowersOnlyWhenPlacedFacingTheWindForItsChargeTime()
+    {
+        WindLevel();
         var turbine = One<WindTurbinePowerSource>();
         var fan = turbine.GetComponent<WindTurbine>().fan;
         var gust = Wind("Gust", turbine.transform);
@@ -291,6 +319,23 @@ public class PowerTests
         F("WindNodeVisual").transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
         Play.Wait(2f);
         Assert.False(turbine.IsPowered || fan.isSpinning || Town);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>A cone with two overlapping colliders keeps blowing while the turbine is inside either.</summary>
+    [Fact]
+    public void WindTurbineKeepsTheWindWhileInsideAnotherColliderOfTheCone()
+    {
+        WindLevel();
+        Arrive("WindNode", 6f);
+        Assert.True(One<WindTurbinePowerSource>().IsPowered);
+        var cone = F("Wind").AddComponent<BoxCollider>();
+        cone.isTrigger = true;
+        cone.size = Vector3.one * 4f;
+        Play.Wait(0.1f);
+        F("Wind").GetComponent<BoxCollider>().center = Vector3.one * 5f;
+        Play.Wait(1f);
+        Assert.True(One<WindTurbinePowerSource>().IsPowered && Town);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -382,8 +427,8 @@ public class PowerTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    [Fact]
-    public void WaterPumpWorksOnlyInWaterAndPowersTheDrainAfterItsPumps()
+    /// <summary>The second level with a pump in a shed and a treatment plant on a node below the start.</summary>
+    static void WaterLevel()
     {
         Level(() =>
         {
@@ -408,6 +453,12 @@ public class PowerTests
             pump.DefaultHeldLocalScale = Vector3.one;
             Holder(shed, IT.WaterTreatment).Item = pump;
         });
+    }
+
+    [Fact]
+    public void WaterPumpWorksOnlyInWaterAndPowersTheDrainAfterItsPumps()
+    {
+        WaterLevel();
         var pump = Get<WaterTreatment>("WaterTreatment");
         var node = Get<NavNode>("WaterNode");
         PowerSource spring = Get<PowerSource>("Spring"), drain = Get<WaterDrain>("Drain");
@@ -443,6 +494,26 @@ public class PowerTests
         UObject.Destroy(pump.gameObject);
         Play.Wait(0.1f);
         Assert.DoesNotContain(SceneManager.Inst.onSceneUnLoadStarted.GetInvocationList(), d => d.Target == (object)pump);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>Out of water the pump's own power goes off with the plant's, so pumping again restores both.</summary>
+    [Fact]
+    public void WaterPumpPowersThePlantAgainAfterItsWaterReturns()
+    {
+        WaterLevel();
+        PowerSource spring = Get<PowerSource>("Spring"), plant = Get<WaterTreatmentPlantPowerSource>("WaterNode");
+        Arrive("ShedNode");
+        Arrive("WaterNode");
+        for (int n = 0; n < 3; n++) { Play.Do("tap WaterTreatment"); Play.Wait(0.5f); }
+        Play.Wait(1f);
+        spring.TurnOffPower();
+        Play.Wait(2f);
+        spring.TurnOnPower(spring);
+        Play.Wait(1f);
+        Play.Do("tap WaterTreatment");
+        Play.Wait(2f);
+        Assert.True(plant.IsPowered && Get<WaterDrain>("Drain").IsPowered);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -499,6 +570,62 @@ public class PowerTests
         power.TurnOffPower();
         Play.Wait(2f);
         Assert.True(Get<CleanUpRegion>("Region").IsPowered);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    // A clean-up region over a new object, powered straight away.
+    static GameObject Region(string n)
+    {
+        var region = Power<CleanUpRegion>("Region", 0f);
+        region.regionMaterials = new List<MaterialTransition> { Blend(Color.white, Color.green) };
+        region.cleanUpObjects = new List<GameObject> { O(n) };
+        region.startPowered = true;
+        return region.cleanUpObjects[0];
+    }
+
+    // Particles with a child system that lives longer.
+    static GameObject Systems(string n, float life)
+    {
+        return Engine.Prefab(() => { var p = Add<ParticleSystem>(n); p.startLifetime = 0.5f; Add<ParticleSystem>(n + "Trail", p.gameObject).startLifetime = life; return p.gameObject; });
+    }
+
+    /// <summary>Clean-up stops every system of a spawned copy; a tap ping lasts as long as its longest system.</summary>
+    [Fact]
+    public void CleanUpStopsEverySpawnedSystemAndATapPingLastsItsLongestSystem()
+    {
+        Level(() =>
+        {
+            Add<SpawnGameObject>("Vent", Region("Stuff")).spawnObject = Systems("Steam", 5f);
+            Get<UserTapPing>("LevelManager").ValidTapParticle = Systems("Ping", 2f);
+        });
+        Assert.False(Get<ParticleSystem>("Steam(Clone)").enableEmission || Get<ParticleSystem>("SteamTrail").enableEmission);
+        Arrive("PlugNode", 1f);
+        Assert.True(F("Ping(Clone)"));
+        Play.Wait(1.5f);
+        Assert.False(F("Ping(Clone)"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>A shrink fires the triggers it spawns, not a child trigger the region already fired.</summary>
+    [Fact]
+    public void ShrinkCleansUpWhatItSpawnsButNotAChildTheRegionFired()
+    {
+        Level(() =>
+        {
+            var shrink = Add<ShrinkAndDestroy>("Shrink", Region("Stuff"));
+            shrink.target = O("Rock", shrink.gameObject); shrink.maxDelay = 0f;
+            var sparks = Asset("Sparks");
+            sparks.AddComponent<SetParticlesOnWin>().particleBehavior = SetParticlesOnWin.Mode.disable;
+            shrink.startSpawnPrefabs = new List<GameObject> { sparks };
+            shrink.deathSpawnPrefabs = new List<GameObject>();
+            var pebble = Add<ShrinkAndDestroy>("Pebble", shrink.gameObject);
+            pebble.target = O("Stone", pebble.gameObject); pebble.maxDelay = 0f;
+            pebble.startSpawnPrefabs = new List<GameObject> { Asset("Dust") };
+            pebble.deathSpawnPrefabs = new List<GameObject>();
+        });
+        Play.Wait(1f);
+        Assert.Single(UObject.FindObjectsOfType<ParticleSystem>(), p => p.name == "Dust(Clone)");
+        Assert.False(Get<ParticleSystem>("Sparks(Clone)").enableEmission);
         Assert.Empty(Engine.Exceptions);
     }
 
