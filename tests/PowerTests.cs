@@ -274,10 +274,10 @@ public class PowerTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>Wind at an object, blowing along its right: into a turbine there, which faces its left.</summary>
+    /// <summary>Wind on the world at an object, blowing along its right: into a turbine there, which faces its left.</summary>
     static GameObject Wind(string n, Transform at)
     {
-        var wind = Add<WindCone>(n, null, at.position);
+        var wind = Add<WindCone>(n, world, at.position);
         wind.LocalSpaceWindDirection = at.right;
         var box = wind.gameObject.AddComponent<BoxCollider>();
         box.isTrigger = true;
