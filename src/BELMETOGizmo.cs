@@ -153,7 +153,8 @@ public class BELMETOGizmo : MonoBehaviour {
 		}
 		
         SetTurnFXState(false);
-		if(TemporarilyDisabled)
+		// A drag that began is ended even if a pause or a walk came in between.
+		if(bSelected)
 		{
 			bSelected = false;
 			SendStopToReceivers();

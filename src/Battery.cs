@@ -46,8 +46,10 @@ public class Battery : ItemToCarry
     public void OnBatteryCharged()
     {
         BatteryChargedEffects.TriggerEventEffects(this.gameObject, null);
-        // BatteryChargedLoop is not null-checked here, unlike in StopAllLoopingSounds.
-        BatteryChargedLoop.HandleEvent(this.gameObject);
+        if (BatteryChargedLoop)
+        {
+            BatteryChargedLoop.HandleEvent(this.gameObject);
+        }
     }
 
     public override void OnTriggerPickup(Player playerInst)

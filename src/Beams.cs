@@ -221,6 +221,8 @@ public class BeamEmitter : MonoBehaviour
     /// </summary>
     public void AimBeam(Transform target, int sections)
     {
+        // The tip may still hang under an old helper, so it is moved out before they are destroyed.
+        testSphere.transform.parent = transform;
         foreach (Transform t in segmentHelpers)
         {
             if (t != null) {
@@ -296,9 +298,11 @@ public class BeamEmitter : MonoBehaviour
 
 
         // Only the pitch from LookAt is kept, then split across the sections. The beam itself is
-        // reset to zero pitch so the helper chain alone produces the curve.
+        // reset to zero pitch so the helper chain alone produces the curve. The pitch is read as
+        // -180..180, so a target above the emitter gives a negative angle rather than one near 360.
         MyBeam.LookAt(TargetReceiver.MyTarget.transform, MyBeam.parent.up);
         float beamAngle = MyBeam.localEulerAngles.x;
+        if (beamAngle > 180f) beamAngle -= 360f;
 
         // The per-count modifiers enlarge the angle and length so the bent chain still reaches the
         // target.

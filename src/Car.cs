@@ -179,9 +179,9 @@ public class Car : PowerSource
 
     private void StopMoveSound()
     {
+        bIsPlayingSound = false;
         if (StopMovingEvent != null)
         {
-            bIsPlayingSound = false;
             StopMovingEvent.HandleEvent(gameObject);
         }
     }

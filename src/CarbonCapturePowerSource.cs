@@ -61,7 +61,9 @@ public class CarbonCapturePowerSource : ItemPowerSource
         {
             _carbonCapture.PullLever();
             // The target state is taken now as the opposite of IsPowered and applied after the
-            // lever delay, so each pull toggles power.
+            // lever delay, so each pull toggles power. A pull still waiting is replaced.
+            if (_powerDelayCoroutine != null)
+                StopCoroutine(_powerDelayCoroutine);
             _powerDelayCoroutine = StartCoroutine(WaitForLeverAnimation(powerAfterLeverDelay, !IsPowered));
         }
     }

@@ -21,7 +21,7 @@ public sealed class ConceptMenu : MovableMenu
     IEnumerator EnableSlideshow()
     {
         yield return new WaitForSeconds(0.5f);
-        iTween.MoveTo(Root, iTween.Hash("x", 0, "time", 1.25f, "easetype", iTween.EaseType.easeOutExpo));
+        iTween.MoveTo(Root, iTween.Hash("x", 0, "time", 1.25f, "easetype", iTween.EaseType.easeOutExpo, "islocal", true));
         yield return new WaitForSeconds(0.5f);
         // The slideshow is only turned on after the slide-in animation has started.
         Slideshow.enabled = true;

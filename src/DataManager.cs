@@ -127,8 +127,18 @@ public class DataManager : MonoBehaviour
 		{
 			BinaryFormatter formatter = new BinaryFormatter();
 			FileStream file = File.Open(path, FileMode.Open);
-			SaveData = (BELMETOSaveData)formatter.Deserialize(file);
-			file.Close();
+			try
+			{
+				SaveData = (BELMETOSaveData)formatter.Deserialize(file);
+			}
+			catch (System.Runtime.Serialization.SerializationException)
+			{
+				// A corrupt or incompatible file leaves the default save data in place.
+			}
+			finally
+			{
+				file.Close();
+			}
 		}
 		else
 		{

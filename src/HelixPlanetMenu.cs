@@ -111,11 +111,11 @@ public class HelixPlanetMenu : MonoBehaviour
 					if (ProgressionLevelName == LevelItem.LevelFileName)
 					{
 						// Start at the angle of the next level for progression.
-						SavedAngle = GetPlanetTargetAngle(PlanetLevelData[Check].PlanetIndex);
+						SavedAngle = GetPlanetTargetAngle(Check + PlanetIndexOffset);
 						StartupTime += 0.1f;
 					}
 
-					LevelItem.SetLevelState(DataManager.Inst.HasCompletedLevel(LevelItem.LevelFileName));
+					LevelItem.SetLevelState(DataManager.Inst && DataManager.Inst.HasCompletedLevel(LevelItem.LevelFileName));
 				}
 			}
 		}
@@ -502,7 +502,7 @@ public class HelixPlanetMenu : MonoBehaviour
 		Gizmos.color = Color.red;
 		for(int Check = 0; Check < PlanetLevels.Count; Check++)
 		{
-			if (PlanetLevels[Check] != null && Check < PlanetLevels.Count - 1)
+			if (PlanetLevels[Check] != null && Check < PlanetLevels.Count - 1 && PlanetLevels[Check+1] != null)
 			{
 				Gizmos.DrawLine(PlanetLevels[Check].transform.position, PlanetLevels[Check+1].transform.position);
 			}

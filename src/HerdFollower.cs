@@ -43,9 +43,9 @@ public class HerdFollower : MonoBehaviour
 
     public void Init()
     {
-        // Zero lets the first PickOffsetFromLeader pick an offset once more than ChangeOffsetTime
-        // seconds have passed.
-        LastTimeChangedOffset = 0;
+        // Negative infinity lets the first PickOffsetFromLeader pick an offset at once, even at the
+        // very start of a level.
+        LastTimeChangedOffset = float.NegativeInfinity;
         PickOffsetFromLeader();
         transform.position = GetOffsetWorldPos();
         transform.rotation = Leader.transform.rotation;

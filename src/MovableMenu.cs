@@ -49,7 +49,13 @@ public class MovableMenu : MonoBehaviour
 	public float MenuPercentStep = 0.15f;
 	protected bool ShowMenu = false;
 	
-	protected float ratio = (float)Screen.height / (float)Screen.width;
+	protected float ratio;
+	
+	// Read on Awake, before any Start uses it; the screen may not be queried in a constructor.
+	void Awake()
+	{
+		ratio = (float)Screen.height / (float)Screen.width;
+	}
 	
 	protected virtual void Start () 
 	{

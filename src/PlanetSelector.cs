@@ -132,11 +132,9 @@ public class PlanetSelector : MonoBehaviour
     void OnTriggerEnter(Collider Other)
     {
         LevelSelectItem Item = Other.GetComponentInParent<LevelSelectItem>();
-        // Contains keeps a planet with several colliders from being listed twice.
-        if (!Levels.Contains(Item))
-        {
-            Levels.Add(Item);
-        }
+        // Listed once per collider entered, so a planet with several colliders stays listed until
+        // all of them have left.
+        Levels.Add(Item);
     }
 
     void OnTriggerExit(Collider Other)

@@ -5,9 +5,14 @@ public class ScarfSegment : MonoBehaviour {
 
   private Rigidbody Body;
   public Vector3 AeroSlipDirection = new Vector3(0.0f, 1.0f, 0.0f);
+  private bool GravityApplied;
 
   void Start() {
     Body = GetComponent<Rigidbody>();
+  }
+
+  void FixedUpdate() {
+    GravityApplied = false;
   }
 
   /// <summary>
@@ -30,9 +35,10 @@ public class ScarfSegment : MonoBehaviour {
       
       Vector3 aeroForce = projectionFactor * wind.GetGustStrength() * windDir;          
 
-      // Each frame the segment is in the trigger, this applies gravity toward the world centre at
-      // the strength of Physics.gravity.
-      Vector3 gravity = -levelUpDir * Physics.gravity.magnitude;
+      // Each physics step the segment is in a wind, this applies gravity toward the world centre
+      // at the strength of Physics.gravity, once however many winds overlap.
+      Vector3 gravity = GravityApplied ? Vector3.zero : -levelUpDir * Physics.gravity.magnitude;
+      GravityApplied = true;
 
       Body.AddForce(aeroForce + gravity, ForceMode.Acceleration);
     }

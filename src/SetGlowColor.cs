@@ -7,14 +7,17 @@ public class SetGlowColor : MonoBehaviour {
 
     public ItemGlowMaterialSettings[] itemGlowSettings; 
     public Renderer glowRenderer;
+    private Material _glowSource;
 
     public void SetGlow(ItemToCarry.ItemType type)
     {
         Material material = GetMaterial(type);
 
-        // Each new type gets its own material copy so alpha edits do not change the shared asset.
-        if (material != null && glowRenderer.sharedMaterial != material)
+        // Each new type gets its own material copy so alpha edits do not change the shared asset;
+        // the same type again keeps its copy.
+        if (material != null && _glowSource != material)
         {
+            _glowSource = material;
             glowRenderer.material = Instantiate(material) as Material;
         }
 

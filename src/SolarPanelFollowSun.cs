@@ -11,6 +11,8 @@ public class SolarPanelFollowSun : MonoBehaviour
     private bool _updateRotation;
 
     public float rotationEasing = 1.5f;
+    // The configured easing, so a ramp restarted part way still ends on it.
+    private float _targetRotationEasing;
 
     [Tooltip("If panel is less then this distance to the sun rotation will be disabled.")]
     public float maxRotationDistance = 2.0f;
@@ -22,6 +24,11 @@ public class SolarPanelFollowSun : MonoBehaviour
     private Quaternion _targetRotation;
 
     private Vector3 _lookDirection;
+
+    void Awake()
+    {
+        _targetRotationEasing = rotationEasing;
+    }
 
     void OnEnable()
     {
@@ -50,7 +57,7 @@ public class SolarPanelFollowSun : MonoBehaviour
         Hashtable props = new Hashtable();
         props.Add("time", 1.75f);
         props.Add("from", 0f);
-        props.Add("to", rotationEasing );
+        props.Add("to", _targetRotationEasing );
         // iTween calls this method by name, so renaming setRotationEasing breaks the ramp.
         props.Add("onupdate", "setRotationEasing");
         props.Add("easetype", iTween.EaseType.easeOutCubic);

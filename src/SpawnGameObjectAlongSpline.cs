@@ -69,9 +69,11 @@ public class SpawnGameObjectAlongSpline : MonoBehaviour {
 		{
 			// The push direction runs from the world's centre through the spline point.
 			Vector3 splineFromWorld = position - _world.transform.position;
-			// The position is only set when a world exists; without one the instance stays where
-			// it was made.
 			_instance.transform.position = position + (splineFromWorld* offsetFromWorld);	
+		}
+		else
+		{
+			_instance.transform.position = position;
 		}
 	}
 }

@@ -47,7 +47,7 @@ public class SplineAnimatorClosestPoint : MonoBehaviour {
 		if (target == null || spline == null) return;
 		
 		//Get The closest point
-		float p = WrapValue(spline.GetClosestPointParam(target.position, iterations, 0, 1, 0.01f) + offset, 0, 1, wMode);
+		float p = WrapValue(spline.GetClosestPointParam(target.position, iterations, 0, 1, diff) + offset, 0, 1, wMode);
 		
 		//Apply orientation
 		gameObject.transform.position = spline.GetPositionOnSpline(p);

@@ -100,8 +100,8 @@ public class SplineFollowingMovement : MonoBehaviour
     {
         // Do a ray cast to find the ground
         RaycastHit RaycastInfo;
-        // Not normalized, so the cast start is CastingOffset times the distance from the centre.
-        Vector3 Normal = transform.position - World.transform.position;
+        // Normalized, so the cast starts CastingOffset units above the walker on any world size.
+        Vector3 Normal = (transform.position - World.transform.position).normalized;
         int GroundMask = 1 << LayerMask.NameToLayer("Ground");
         Vector3 CastPos = transform.position + Normal * CastingOffset;
         // Mask is the Ground bit alone; on a miss the position is left unchanged.

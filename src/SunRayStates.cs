@@ -31,8 +31,12 @@ public class SunRayStates : MonoBehaviour {
 	
 	void OnEnable()
 	{
-		// The material copy has to exist before SetColor or the tween settings read its color.
-		CreateMaterialInstance();
+		// The material copy has to exist before SetColor or the tween settings read its color. It is
+		// made once; the renderers keep it across a disable and enable.
+		if(_materialInstance == null)
+		{
+			CreateMaterialInstance();
+		}
 		
 		LevelManager.Inst.onLevelWin += OnLevelWin;
 		

@@ -28,6 +28,8 @@ public class TutorialDialog : MonoBehaviour
 
 	public void Display()
 	{
+		// A close still running would deactivate the dialog just after it is shown.
+		StopCoroutine("CloseDialog");
 		gameObject.SetActive(true);
 		StartCoroutine("IDisplay");
 	}

@@ -226,10 +226,10 @@ public class CreatureTests
     }
 
     // A closed ring of nodes on the World's surface, 20 degrees around a point above the player.
-    static Spline Ring(GameObject world, string name)
+    static Spline Ring(GameObject world, string name, float radius = 5f)
     {
         Vector3 c = new Vector3(0f, 0.6f, -0.8f), u = Vector3.right, v = Vector3.Cross(c, u);
-        return Path(world, name, Enumerable.Range(0, 7).Select(k => (c * Mathf.Cos(0.35f) + (u * Mathf.Cos(k * 1.047f) + v * Mathf.Sin(k * 1.047f)) * Mathf.Sin(0.35f)) * 5f).ToArray());
+        return Path(world, name, Enumerable.Range(0, 7).Select(k => (c * Mathf.Cos(0.35f) + (u * Mathf.Cos(k * 1.047f) + v * Mathf.Sin(k * 1.047f)) * Mathf.Sin(0.35f)) * radius).ToArray());
     }
 
     static Yeti Yeti(GameObject world, string name, Spline path)
@@ -392,6 +392,20 @@ public class CreatureTests
         }
         Tap(herd.HerdMembers[0].name);
         Assert.True(In(herd, "Run") && Play.Posted("Play_Stampede") == 1);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void HerdFollowersSpreadOutAtOnceInALevelOpenedAtTheStartOfTheGame()
+    {
+        HerdLeader herd = null;
+        Play.OpenLevel(0, () =>
+        {
+            GameObject world = GameObject.Find("World");
+            herd = Herd(world, Obj("Leader", world, new Vector3(0f, 3f, -4f)), 3);
+        });
+        Play.Wait(0.1f);
+        Assert.Equal(3, herd.HerdMembers.Select(f => f.transform.position).Distinct().Count());
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -611,6 +625,23 @@ public class CreatureTests
         Play.Wait(1f);
         foreach (Transform t in herd.HerdMembers.Select(f => f.transform).Append(herd.transform))
             Assert.Equal(5f, t.position.magnitude, 3);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AWalkerSnapsToTheGroundOfALargeWorld()
+    {
+        WanderingAnimal walker = null;
+        Level(world =>
+        {
+            GameObject ground = Obj("Ground", world);
+            ground.layer = LayerMask.NameToLayer("Ground");
+            Add<SphereCollider>(ground).radius = 40f;
+            walker = Animal(world, "Bull", Ring(world, "Ring", 40f), "Play_Stampede");
+            walker.Pauses = false;
+        });
+        Play.Wait(1f);
+        Assert.Equal(40f, walker.transform.position.magnitude, 3);
         Assert.Empty(Engine.Exceptions);
     }
 }

@@ -109,6 +109,24 @@ public class MenuTests
     }
 
     [Fact]
+    public void TheNextPlanetComesFirstPastAnEmptySlotAndStaysPickedWhileOneOfItsCollidersIsInRange()
+    {
+        MenuUp(0);
+        Engine.RegisterScene(Scenes.MainMenuScene, () => { Scenes.BuildMainMenu(); Helix.PlanetLevels.Insert(0, null); });
+        SceneManager.Inst.MainMenu();
+        Play.Wait(5f);
+        Assert.True(Front() == "Planet2", string.Join("\n", Engine.Exceptions));
+        GameObject rim = Scenes.Obj("Planet2Rim", Go("Planet2"));
+        Scenes.Add<SphereCollider>(rim).radius = 0.5f;
+        Play.Wait(0.1f);
+        rim.transform.localPosition = new Vector3(0f, 50f, 0f);   // leaves the selector; the planet's own collider stays
+        Play.Wait(0.1f);
+        Play.Do("click PlayLevelButton");
+        Assert.Equal(HelixPlanetMenu.HelixMenuState.SPIRALOUT, Helix.MenuState);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void ThePlayButtonCarriesThePlanetAwayAndLoadsTheLevel()
     {
         MenuUp();

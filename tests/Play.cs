@@ -19,6 +19,29 @@ public static class Play
         return Application.persistentDataPath;
     }
 
+    /// <summary>A fresh run that opens the start's level directly, as the editor does, with the
+    /// persistent controller built into it and `extra` added after it.</summary>
+    public static void OpenLevel(int index, Action extra = null)
+    {
+        Boot();
+        Engine.Reset();
+        Engine.Echo = false;
+        Scenes.Register();
+        Engine.RegisterScene(Scenes.Levels[index], () =>
+        {
+            GameObject controller = Scenes.Obj("GameController", null, Vector3.zero, "GameController");
+            Scenes.Add<SceneManager>(controller).audioController = Engine.Prefab(() => Scenes.Obj("Audio", null, Vector3.zero, "AudioController"));
+            Scenes.Add<DataManager>(controller);
+            Scenes.Add<ImagePlaneTransitionManager>(controller);
+            Scenes.Add<TouchEventManager>(Scenes.Obj("TouchEventManager"));
+            Scenes.Add<Camera>(Scenes.Obj("Main Camera", null, new Vector3(0f, 0f, -20f), "MainCamera"));
+            Scenes.Add<Camera>(Scenes.Obj("UI Camera", null, new Vector3(0f, 0f, -100f)));
+            Scenes.BuildLevel(index);
+            if (extra != null) extra();
+        });
+        Engine.LoadFirstScene(Scenes.Levels[index]);
+    }
+
     public static void Wait(float seconds) { Engine.Run(seconds, Program.FrameTime); }
 
     public static void Do(string line) { Xunit.Assert.True(Program.Run(line), line); }

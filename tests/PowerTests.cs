@@ -145,6 +145,19 @@ public class PowerTests
     }
 
     [Fact]
+    public void ABatteryWithNoChargedLoopStillChargesOnItsCharger()
+    {
+        Level(() =>
+        {
+            Get<BatteryPowerSource>("Battery").numCharges = 0;
+            Get<Battery>("Battery").BatteryChargedLoop = null;
+            F("BatteryNode").AddComponent<BatteryCharger>().startPowered = true;
+        });
+        Assert.Equal(1, Get<BatteryPowerSource>("Battery").numCharges);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void PowerPassesOnAfterItsDelayAndGoesDarkOnlyWithTheLastInput()
     {
         Level(() =>
@@ -250,6 +263,7 @@ public class PowerTests
             });
             var rays = F("SunRays").AddComponent<SunRayStates>();
             rays.sunRayMaterial = Get<MeshRenderer>("SunRaysMesh").sharedMaterial = Mat(Color.white); rays.invitingColor = Color.red;
+            rays.successColor = Color.green;
             Add<BoxCollider>("SunBeam", F("SunRays")).isTrigger = true;
             F("SunBeam").transform.position = Quaternion.Euler(50f, 0f, 0f) * new Vector3(0f, -3f, -4f);
             Add<CapsuleCollider>("SunEdge", null, new Vector3(0f, 0f, 30f)).height = 4f;
@@ -263,6 +277,11 @@ public class PowerTests
         Assert.True(spear.solarPanel.GetComponent<SolarPanelFollowSun>().enabled && spear.sparksFX.activeSelf && !Town);
         Assert.Equal(30f, spear.solarPanel.transform.localEulerAngles.z, 1);
         Assert.NotEqual(Color.white, Get<MeshRenderer>("SunRaysMesh").sharedMaterial.color);
+        var rays = F("SunRays").GetComponent<SunRayStates>();
+        rays.enabled = false; rays.enabled = true;   // the rays keep showing their colours after a re-enable
+        rays.SetSunState(SunRayStates.SunStates.Success);
+        Play.Wait(1f);
+        Assert.Equal(Color.green, Get<MeshRenderer>("SunRaysMesh").sharedMaterial.color);
         Assert.Equal(4f, Get<MeshRenderer>("Lit").sharedMaterial.GetFloat("_SunCylinderBoundingSphereRadiusSquared"), 3);
 
         world.transform.rotation = Quaternion.Euler(50f, 0f, 0f);
@@ -685,6 +704,12 @@ public class PowerTests
         Assert.Equal(5, line.Count);
         for (int i = 1; i <= 3; i++)
             Assert.Equal(emitter.MyBeam.InverseTransformPoint(emitter.segmentHelpers[i].position), line[i]);
+        // The arc bends up to the target above the emitter; a rebuild while unpowered keeps the tip.
+        Assert.InRange((emitter.segmentHelpers[3].position - emitter.TargetReceiver.transform.position).magnitude, 0f, 0.5f);
+        emitter.Powered = false; Play.Wait(0.1f);
+        emitter.segments = 2; Play.Wait(0.1f);
+        emitter.Powered = true; Play.Wait(2f);
+        Assert.True(emitter.testSphere && Get<LineRenderer>("Beam").positions.Count == 4);
 
         Arrive("BatteryNode");
         Arrive("UseNode");

@@ -138,6 +138,11 @@ public class SceneFlowTests
         Assert.False(DataManager.Inst.HasCompletedLevel(Levels[0]));
         Assert.Equal(0.8f, DataManager.Inst.GetMusicVolume());
         Assert.Equal(Levels[0], DataManager.Inst.GetProgressionNextLevelName());
+
+        File.WriteAllText(Path.Combine(folder, "BELMETOSaveData.nsd"), "not a save");   // corrupt: the defaults
+        Play.Boot(folder);
+        Assert.Equal(0, DataManager.Inst.GetNumDataResets());
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]

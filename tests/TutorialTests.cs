@@ -148,25 +148,10 @@ public class TutorialTests
     [InlineData(false)]
     public void ALevelOpenedDirectlyStartsAtOnceOnlyInADebugBuild(bool debugBuild)
     {
-        Play.Boot();
-        Engine.Reset();
-        Engine.Echo = false;
-        Scenes.Register();
-        Engine.RegisterScene(Scenes.Levels[0], () =>
-        {
-            GameObject controller = Scenes.Obj("GameController", null, Vector3.zero, "GameController");
-            Scenes.Add<SceneManager>(controller).audioController = Engine.Prefab(() => Scenes.Obj("Audio", null, Vector3.zero, "AudioController"));
-            Scenes.Add<DataManager>(controller);
-            Scenes.Add<ImagePlaneTransitionManager>(controller);
-            Scenes.Add<TouchEventManager>(Scenes.Obj("TouchEventManager"));
-            Scenes.Add<Camera>(Scenes.Obj("Main Camera", null, new Vector3(0f, 0f, -20f), "MainCamera"));
-            Scenes.Add<Camera>(Scenes.Obj("UI Camera", null, new Vector3(0f, 0f, -100f)));
-            Scenes.BuildLevel(0);
-        });
         Debug.isDebugBuild = debugBuild;
         try
         {
-            Engine.LoadFirstScene(Scenes.Levels[0]);
+            Play.OpenLevel(0);
             Play.Wait(0.1f);
             Assert.Equal(debugBuild, Dialog.gameObject.activeSelf);
             Assert.True(!debugBuild || Dialog.transform.localScale.y < 1f);   // grows
@@ -313,6 +298,26 @@ public class TutorialTests
         last.HandleEvent();
         Play.Wait(1f);
         Assert.False(Dialog.gameObject.activeSelf);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void APromptShownRightAfterAnEmptyOneStaysOnScreen()
+    {
+        EventPrompt first = null, done = null;
+        EnterLevelWith(t =>
+        {
+            Scenes.Add<TutorialManager>(t);
+            (first = Step<EventPrompt>(t, "First")).AfterCompleteDelayInSeconds = 0f;
+            Step<EventPrompt>(t).Skippable = true;   // no text: closes the dialog
+            done = Step<EventPrompt>(t, "Done");
+            Step<EventPrompt>(t, "Next");
+        });
+        first.HandleEvent();
+        Play.Wait(0.1f);
+        done.HandleEvent();   // skips ahead to the next prompt while the dialog is closing
+        Play.Wait(1f);
+        Assert.True(Dialog.gameObject.activeSelf && Dialog.FullSizeTextLabel.text == "Next");
         Assert.Empty(Engine.Exceptions);
     }
 }
