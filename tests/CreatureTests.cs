@@ -361,6 +361,15 @@ public class CreatureTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    // The world's ground: a sphere on the Ground layer.
+    static GameObject Ground(GameObject world, float radius)
+    {
+        GameObject ground = Obj("Ground", world);
+        ground.layer = LayerMask.NameToLayer("Ground");
+        Add<SphereCollider>(ground).radius = radius;
+        return ground;
+    }
+
     static HerdLeader Herd(GameObject world, GameObject leader, int followers)
     {
         HerdLeader herd = Add<HerdLeader>(leader);
@@ -377,9 +386,7 @@ public class CreatureTests
         HerdLeader herd = null;
         Level(world =>
         {
-            GameObject ground = Obj("Ground", world);
-            ground.layer = LayerMask.NameToLayer("Ground");
-            Add<SphereCollider>(ground).radius = 5f;
+            Ground(world, 5f);
             WanderingAnimal leader = Animal(world, "Bull", Ring(world, "Ring"), "Play_Stampede");
             leader.Pauses = leader.collider.enabled = false;
             herd = Herd(world, leader.gameObject, 3);
@@ -611,10 +618,8 @@ public class CreatureTests
         HerdLeader herd = null;
         Level(world =>
         {
-            GameObject ground = Obj("Ground", world), shell = Obj("Shell", world);
-            ground.layer = LayerMask.NameToLayer("Ground");
+            GameObject ground = Ground(world, 5f), shell = Obj("Shell", world);
             shell.layer = ground.layer + 1;
-            Add<SphereCollider>(ground).radius = 5f;
             SphereCollider trigger = Add<SphereCollider>(shell);
             trigger.radius = 6f;
             trigger.isTrigger = true;
@@ -634,9 +639,7 @@ public class CreatureTests
         WanderingAnimal walker = null;
         Level(world =>
         {
-            GameObject ground = Obj("Ground", world);
-            ground.layer = LayerMask.NameToLayer("Ground");
-            Add<SphereCollider>(ground).radius = 40f;
+            Ground(world, 40f);
             walker = Animal(world, "Bull", Ring(world, "Ring", 40f), "Play_Stampede");
             walker.Pauses = false;
         });
