@@ -61,7 +61,7 @@ public class BELMETOGizmo : MonoBehaviour {
 	private bool Activated = false;
 
 	//Whether it is currently able to recieve and send input.
-	private bool TemporarilyDisabled = false;
+	private bool InputEnabled = false;
 
 	public bool Selected
 	{
@@ -134,9 +134,8 @@ public class BELMETOGizmo : MonoBehaviour {
 			return;
 		}
 		
-		// Despite its name, TemporarilyDisabled is true while input is allowed; Update sets it
-		// only when the game is not paused and the player is not walking.
-		if(TemporarilyDisabled)
+		// Update sets InputEnabled only when the game is not paused and the player is not walking.
+		if(InputEnabled)
 		{
 			SetTurnFXState(true);
 			bSelected = true;
@@ -168,7 +167,7 @@ public class BELMETOGizmo : MonoBehaviour {
 			return;
 		}
 		
-		if(TemporarilyDisabled)
+		if(InputEnabled)
 		{
 			RotateGizmo(GetMouseToGizmoAngle(dragInfo.ScreenPosition));
 		}
@@ -179,17 +178,17 @@ public class BELMETOGizmo : MonoBehaviour {
 	{
 		switch(InRotationAxis)
 		{
-			case BELMETOGizmo.GizmoRotationAxis.X:
+			case GizmoRotationAxis.X:
 			{
 				// The X axis maps to Vector3.left, so positive X deltas rotate the opposite way to
 				// the Unity x axis.
 				return Vector3.left;
 			}
-			case BELMETOGizmo.GizmoRotationAxis.Y:
+			case GizmoRotationAxis.Y:
 			{
 				return Vector3.up;
 			}
-			case BELMETOGizmo.GizmoRotationAxis.Z:
+			case GizmoRotationAxis.Z:
 			default:
 			{
 				return Vector3.forward;
@@ -201,14 +200,14 @@ public class BELMETOGizmo : MonoBehaviour {
 	private float GetSnapAngle()
 	{
 		float SnapOffset = GetSnapOffset();
-		float AngleOffsetToClosest180 = SnapAngle * 0.5f;
+		float HalfSnapAngle = SnapAngle * 0.5f;
 		float CurrentOffsetAngle = GetCurrentAngle() - SnapOffset;
 		// The int cast truncates toward zero, so negatives round up; the check below corrects by
 		// one step when the remainder is over half a step. Example: 50 with SnapAngle 90 gives 0
 		// with remainder 50, which is over 45, so it snaps to 90.
 		float SnappedAngle = (int)(CurrentOffsetAngle / SnapAngle) * SnapAngle;
 		float DistanceToSnap = CurrentOffsetAngle % SnapAngle;
-		if(Mathf.Abs(DistanceToSnap) > AngleOffsetToClosest180)
+		if(Mathf.Abs(DistanceToSnap) > HalfSnapAngle)
 		{
 			if(DistanceToSnap >= 0)
 			{
@@ -235,15 +234,15 @@ public class BELMETOGizmo : MonoBehaviour {
 	{
 		switch(RotationAxis)
 		{
-			case BELMETOGizmo.GizmoRotationAxis.X:
+			case GizmoRotationAxis.X:
 			{
 				return GizmoSnapOffset.x;
 			}
-			case BELMETOGizmo.GizmoRotationAxis.Y:
+			case GizmoRotationAxis.Y:
 			{
 				return GizmoSnapOffset.y;
 			}
-			case BELMETOGizmo.GizmoRotationAxis.Z:
+			case GizmoRotationAxis.Z:
 			default:
 			{
 				return GizmoSnapOffset.z;
@@ -256,15 +255,15 @@ public class BELMETOGizmo : MonoBehaviour {
 	{
 		switch(RotationAxis)
 		{
-			case BELMETOGizmo.GizmoRotationAxis.X:
+			case GizmoRotationAxis.X:
 			{
 				return GizmoRotation.x;
 			}
-			case BELMETOGizmo.GizmoRotationAxis.Y:
+			case GizmoRotationAxis.Y:
 			{
 				return GizmoRotation.y;
 			}
-			case BELMETOGizmo.GizmoRotationAxis.Z:
+			case GizmoRotationAxis.Z:
 			default:
 			{
 				return GizmoRotation.z;
@@ -283,9 +282,9 @@ public class BELMETOGizmo : MonoBehaviour {
 		if(LevelManager.isGamePaused())
 		{
 			// Pausing shrinks the handles as walking does; Grow is played again after unpausing.
-			if(TemporarilyDisabled)
+			if(InputEnabled)
 			{
-				TemporarilyDisabled = false;
+				InputEnabled = false;
 				Shrink();
 			}
 			return;
@@ -295,17 +294,17 @@ public class BELMETOGizmo : MonoBehaviour {
 			//If the player is unable to move currently the Gizmo will remain disable until then. This is to prevent players from dissappearing while the camera is moving around.
 			if(LevelManager.isPlayerWalking())
 			{
-				if(TemporarilyDisabled)
+				if(InputEnabled)
 				{
-					TemporarilyDisabled = false;
+					InputEnabled = false;
 					Shrink();
 				}
 			}
 			else
 			{
-				if(!TemporarilyDisabled)
+				if(!InputEnabled)
 				{
-					TemporarilyDisabled = true;
+					InputEnabled = true;
 					Grow();
 				}
 			}
@@ -351,11 +350,9 @@ public class BELMETOGizmo : MonoBehaviour {
 
     private float GetMouseToGizmoAngle(Vector2 ScreenPosition)
     {
-        Vector2 Gizmo = new Vector2(ScreenPosition.x, ScreenPosition.y);
-        // Despite their names, Gizmo holds the touch point and Mouse holds the gizmo's screen
-        // position; the angle is measured from the gizmo toward the touch.
-        Vector2 Mouse = Camera.main.WorldToScreenPoint(transform.position);
-        Vector2 Direction = Gizmo - Mouse;
+        // The angle is measured from the gizmo's screen position toward the touch.
+        Vector2 GizmoPoint = Camera.main.WorldToScreenPoint(transform.position);
+        Vector2 Direction = ScreenPosition - GizmoPoint;
         Direction.Normalize();
 
         float angle = Mathf.Atan2(Direction.y, Direction.x);
@@ -368,17 +365,17 @@ public class BELMETOGizmo : MonoBehaviour {
 	{
 		switch(RotationAxis)
 		{
-			case BELMETOGizmo.GizmoRotationAxis.X:
+			case GizmoRotationAxis.X:
 			{
 				GizmoRotation.x += InDelta;
 				break;
 			}
-			case BELMETOGizmo.GizmoRotationAxis.Y:
+			case GizmoRotationAxis.Y:
 			{
 				GizmoRotation.y += InDelta;
 				break;
 			}
-			case BELMETOGizmo.GizmoRotationAxis.Z:
+			case GizmoRotationAxis.Z:
 			default:
 			{
 				GizmoRotation.z += InDelta;

@@ -70,12 +70,12 @@ public class CleanUpRegion : PowerSource
 
         for (int i = 0, count = cleanUpObjects.Count; i < count; i++)
         {
-            GameObject gameObject = cleanUpObjects[i];
+            GameObject cleanUpObject = cleanUpObjects[i];
             // Disable the shader on the shader object and enable the start Material
-            SetGoToMaterialInstance(gameObject);
+            SetGoToMaterialInstance(cleanUpObject);
 
             // find all event triggers in the game objects
-            _eventTriggers.AddRange(gameObject.GetComponentsInChildren<CleanUpTrigger>());
+            _eventTriggers.AddRange(cleanUpObject.GetComponentsInChildren<CleanUpTrigger>());
         }
     }
 
@@ -100,8 +100,8 @@ public class CleanUpRegion : PowerSource
     {
         for (int j = regionMaterials.Count, i = 0; i < j; i++)
         {
-            Material stStartMaterial = regionMaterials[i].startMaterial;
-            if (renderer.sharedMaterial == stStartMaterial)
+            Material startMaterial = regionMaterials[i].startMaterial;
+            if (renderer.sharedMaterial == startMaterial)
             {
                 // Puts the per-transition clone on the renderer, so tweening the clone changes
                 // only these renderers and leaves the shared start asset alone.

@@ -189,10 +189,10 @@ public class GameMenu : MovableMenuWithSliders
 	
 	private IEnumerator GoToMainMenu()
 	{
-		LevelLoad Obj = FindObjectOfType<LevelLoad>();
-		if(Obj != false)
+		LevelLoad levelLoad = FindObjectOfType<LevelLoad>();
+		if(levelLoad)
 		{
-			Obj.UnloadAction();
+			levelLoad.UnloadAction();
 		}
 		
 		// Clearing Inst lets the GameMenu in the next level register itself.

@@ -234,11 +234,11 @@ public class LevelManager : MonoBehaviour
             }
 
             // setup player to face the first node it travels to
-            Vector3 PlayerRight = _PuzzleInst.StartingNode.transform.position;
-            Vector3 PlayerForward = (_PuzzleInst.StartingNode.ConnectedNodes[0].transform.position - PlayerRight).normalized;
-            Vector3 PlayerUp = (PlayerRight - _world.transform.position).normalized;
+            Vector3 PlayerPosition = _PuzzleInst.StartingNode.transform.position;
+            Vector3 PlayerForward = (_PuzzleInst.StartingNode.ConnectedNodes[0].transform.position - PlayerPosition).normalized;
+            Vector3 PlayerUp = (PlayerPosition - _world.transform.position).normalized;
             _PlayerInst.gameObject.transform.rotation = Quaternion.LookRotation(PlayerForward, PlayerUp);
-            _PlayerInst.SetPlayerPosition(PlayerRight, PlayerForward);
+            _PlayerInst.SetPlayerPosition(PlayerPosition, PlayerForward);
 
             // Other starting logic
             _PuzzleInst.StartingNode.PlayerOnNode(_PlayerInst);
@@ -248,9 +248,9 @@ public class LevelManager : MonoBehaviour
         }
     }
 
-	public static void SetWorldRotationLock( bool rotate )
+	public static void SetWorldRotationLock( bool locked )
 	{
-		Inst.levelRoot.GetComponentInChildren<ArcballRotation>().LockRotation = rotate;
+		Inst.levelRoot.GetComponentInChildren<ArcballRotation>().LockRotation = locked;
 	}
 	
 	public static bool isPlayerWalking()

@@ -156,18 +156,18 @@ public class NodePathTraverser : MonoBehaviour
 
         for (int CurNavNodeIndex = 0; CurNavNodeIndex < _allNodes.Count; ++CurNavNodeIndex)
         {
-            NavNode currentNode1 = _allNodes[CurNavNodeIndex];
+            NavNode candidateNode = _allNodes[CurNavNodeIndex];
 
             // Skip this node if we can't navigate it
-            if (currentNode1.canNavigate == false)
+            if (candidateNode.canNavigate == false)
             {
                 continue;
             }
 
-            if ((currentNode1.transform.position - WorldPoint).sqrMagnitude < closestDistSq)
+            if ((candidateNode.transform.position - WorldPoint).sqrMagnitude < closestDistSq)
             {
-                closestDistSq = (currentNode1.transform.position - WorldPoint).sqrMagnitude;
-                closestNode = currentNode1;
+                closestDistSq = (candidateNode.transform.position - WorldPoint).sqrMagnitude;
+                closestNode = candidateNode;
             }
         }
 
@@ -230,13 +230,13 @@ public class NodePathTraverser : MonoBehaviour
         // Check if both are valid
         if (Source != Destination && Source != null && Destination != null)
         {
-            List<NavNode> traverNodes = new List<NavNode>();
-            traverNodes.Add(Source);
+            List<NavNode> traversedNodes = new List<NavNode>();
+            traversedNodes.Add(Source);
 
             // Start constructing route to destination from nodes provided through FindClosestNode
-            for (int i = 0; i < traverNodes.Count; i++)
+            for (int i = 0; i < traversedNodes.Count; i++)
             {
-                NavNode node = traverNodes[i];
+                NavNode node = traversedNodes[i];
 
                 // if the only node we have is the destination node that's what we want
                 if (node == Destination)
@@ -256,7 +256,7 @@ public class NodePathTraverser : MonoBehaviour
                         && connectedNode.RouteParent == null)
                     {
                         connectedNode.RouteParent = node;
-                        traverNodes.Add(connectedNode);
+                        traversedNodes.Add(connectedNode);
                     }
                 }
             }
@@ -265,7 +265,7 @@ public class NodePathTraverser : MonoBehaviour
             returnNodes = ResolveRoute(Destination);
 
             // Make sure we reset the traversal path after we are done
-            ResetTraversedNodes(traverNodes);
+            ResetTraversedNodes(traversedNodes);
         }
 
         // Resolve the route and return a list of nodes

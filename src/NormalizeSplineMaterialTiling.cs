@@ -12,10 +12,10 @@ public class NormalizeSplineMaterialTiling : MonoBehaviour
     {
         _spline = transform.parent.GetComponent<Spline>();
         // Only the horizontal tiling changes; the vertical scale is kept as it is.
-        Vector2 offset = GetMaterial(materialIndex).mainTextureScale;
+        Vector2 scale = GetMaterial(materialIndex).mainTextureScale;
         // One tile per tileInterval of spline length, for example a length of 12 with an interval
         // of 2 gives an x scale of 6. The parent transform must carry the Spline.
-        GetMaterial(materialIndex).mainTextureScale = new Vector2(_spline.Length / tileInterval, offset.y);
+        GetMaterial(materialIndex).mainTextureScale = new Vector2(_spline.Length / tileInterval, scale.y);
     }
 
     private Material GetMaterial(int index)

@@ -304,10 +304,8 @@ public class SceneManager : MonoBehaviour
         // keeping two levels out of memory at once.
         _async.allowSceneActivation = false;
 
-        GameObject indiactor = _currentLevel;
-
         // Assumes a previous level exists; _currentLevel null here would throw.
-        CoreLoad indicatorLoader = indiactor.GetComponentInChildren<CoreLoad>();
+        CoreLoad indicatorLoader = _currentLevel.GetComponentInChildren<CoreLoad>();
 
         if(onSceneUnLoadStarted != null){
             onSceneUnLoadStarted();
@@ -398,8 +396,8 @@ public class SceneManager : MonoBehaviour
 
     private void checkAudioController()
     {
-        GameObject obj = GameObject.FindGameObjectWithTag("AudioController");
-        if (obj == null)
+        GameObject existing = GameObject.FindGameObjectWithTag("AudioController");
+        if (existing == null)
         {
             // The serialized prefab reference is replaced by its spawned instance, so this field
             // then points at the scene object.
@@ -407,7 +405,7 @@ public class SceneManager : MonoBehaviour
         }
         else
         {
-            audioController = obj;
+            audioController = existing;
         }
     }
 

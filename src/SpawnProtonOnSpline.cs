@@ -122,16 +122,16 @@ public class SpawnProtonOnSpline : MonoBehaviour
     {
         for (int i = 0; i < _splineAnimator.Count; i++)
         {
-            SplineAnimator spline = _splineAnimator[i];
+            SplineAnimator animator = _splineAnimator[i];
 
             // A proton is done once its passed time goes past 1, the end of the spline.
-            if (spline.passedTime > 1f)
+            if (animator.passedTime > 1f)
             {
                 // Removing at i moves the next item into slot i, so it is not checked until the
                 // next frame.
                 _splineAnimator.RemoveAt(i);
 
-                RecycleProton(spline.gameObject);
+                RecycleProton(animator.gameObject);
             }
         }
     }

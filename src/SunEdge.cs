@@ -78,7 +78,7 @@ public class SunEdge : MonoBehaviour
 	
 	void SetShaderCollisionInfo()
 	{
-		Matrix4x4 shaker = gameObject.transform.localToWorldMatrix;
+		Matrix4x4 localToWorld = gameObject.transform.localToWorldMatrix;
 		
 		Vector4 localDirection = Vector4.zero;
 		// capsule.direction is 0, 1 or 2 for x, y or z, so this builds the local axis vector of
@@ -87,8 +87,8 @@ public class SunEdge : MonoBehaviour
 		
 		// Colliders record data in local space, but shader uses world space
 		
-		SunEdgeMaterialVectorProperties["_SunCylinderCenter"] = shaker.MultiplyPoint(capsule.center);
-		SunEdgeMaterialVectorProperties["_SunCylinderDirection"] = shaker.MultiplyVector(localDirection);
+		SunEdgeMaterialVectorProperties["_SunCylinderCenter"] = localToWorld.MultiplyPoint(capsule.center);
+		SunEdgeMaterialVectorProperties["_SunCylinderDirection"] = localToWorld.MultiplyVector(localDirection);
 		
 		Vector3 scale = gameObject.transform.localScale;
 		
