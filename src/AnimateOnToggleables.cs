@@ -91,7 +91,7 @@ public class AnimateOnToggleables : ToggleGlow
     private void GetToggleableChildren()
     {
         _allToggleables =
-            GetComponentsInChildren<Toggleable>(false).OfType<Toggleable>().ToList();
+            GetComponentsInChildren<Toggleable>(false).ToList();
         // GetComponentsInChildren includes this object's own component, so it is dropped to keep
         // the sweep from switching itself.
         _allToggleables.Remove(this);

@@ -7,10 +7,10 @@ public class BatteryPoweredFerryCarController : FerryCarController {
     private void DischargeBattery()
     {
         // Turns off the battery held in the holder, if there is one.
-        BatteryPowerSource PowerSource = BatteryItemHolder.Item != null ? BatteryItemHolder.Item.GetComponent<BatteryPowerSource>() : null;
-        if(PowerSource)
+        BatteryPowerSource BatteryPower = BatteryItemHolder.Item != null ? BatteryItemHolder.Item.GetComponent<BatteryPowerSource>() : null;
+        if(BatteryPower)
         {
-            PowerSource.TurnOffPower();
+            BatteryPower.TurnOffPower();
         }
     }
 

@@ -175,7 +175,7 @@ public class BeamEmitter : MonoBehaviour
             // Example with 4 segments and beamLength 0.6: sectionIndex = floor(0.6 / 0.25) = 2 and
             // ratio = (0.6 - 0.5) / 0.25 = 0.4, so the tip sits 0.4 segLength past helper 2.
             // segmentHelpers holds segments + 1 entries, so index == segments stays in range.
-            int sectionIndex = Mathf.FloorToInt(beamLength / (1.0f / (float)segments));
+            int sectionIndex = Mathf.FloorToInt(beamLength / (1.0f / segments));
             if (sectionIndex < 0)
             {
                 sectionIndex = 0;
@@ -188,10 +188,10 @@ public class BeamEmitter : MonoBehaviour
             testSphere.transform.parent = segmentHelpers[sectionIndex].transform;
             testSphere.transform.localPosition = Vector3.zero;
 
-            float remainingBeamLength = sectionIndex * (1.0f / (float)segments);
-            float timeLeft = beamLength - remainingBeamLength;
+            float sectionStart = sectionIndex * (1.0f / segments);
+            float lengthIntoSection = beamLength - sectionStart;
 
-            float ratio = timeLeft / (1.0f / (float)segments);
+            float ratio = lengthIntoSection / (1.0f / segments);
 
             testSphere.transform.localPosition = new Vector3(0, 0, segLength * ratio);
 

@@ -10,10 +10,9 @@ public class ChargeBatteryPrompt : Prompt
 
 	public override bool IsCompleted ()
 	{
-		bool ExpectedValue = true;
 		ItemHolder itemHolder = batteryCharger.GetComponent<ItemHolder>();
 
-		return batteryCharger.IsPowered && itemHolder != null && itemHolder.HasItem() == ExpectedValue;
+		return batteryCharger.IsPowered && itemHolder != null && itemHolder.HasItem();
 	}
 
 }

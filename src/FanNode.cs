@@ -8,7 +8,7 @@ public class FanNode : NavNode
     public AkEvent StartFanEvent;
     public AkEvent StopFanEvent;
     public GameObject MyFan;
-    int rot = 0;
+    int quarterTurns = 0;
     float rotation = 0;
 
     public void OnEnable()
@@ -42,18 +42,18 @@ public class FanNode : NavNode
     public override void PlayerOnNode(Player PlayerInst)
     {
         base.PlayerOnNode(PlayerInst);
-        rot++;
+        quarterTurns++;
     }
     /// <summary>
-    /// Rotation moves by one degree per frame toward rot times 90, so each turn takes 90 frames.
+    /// Rotation moves by one degree per frame toward quarterTurns times 90, so each turn takes 90 frames.
     /// </summary>
     public void Update() 
     {
-        if (rot*90 > rotation)
+        if (quarterTurns*90 > rotation)
         {
             rotation += 1;
-            if (rotation > rot*90)
-                rotation = rot*90;
+            if (rotation > quarterTurns*90)
+                rotation = quarterTurns*90;
         }
 
         MyFan.transform.localEulerAngles = new Vector3(0,rotation,0);

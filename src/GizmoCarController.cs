@@ -63,18 +63,18 @@ public class GizmoCarController : CarController
 	{
         // The gizmo rotation delta becomes a spline step, for example delta 0.02 at speed 1 moves
         // the car 0.02.
-        float splinePosition = delta * AdvanceSpeed * Direction;
+        float splineStep = delta * AdvanceSpeed * Direction;
 
         // Movement starts only from a touch with power, and only when the step does not push
         // further into an end the car is already at.
-        if (!car.IsMoving() && bReadyToMove == true && ((splinePosition < 0 && !bAtBeginning) || (splinePosition > 0 && !bAtEnd)))
+        if (!car.IsMoving() && bReadyToMove == true && ((splineStep < 0 && !bAtBeginning) || (splineStep > 0 && !bAtEnd)))
         {
             car.StartMovement();
         }
 
         if (car.IsMoving())
         {
-            car.SetSplinePosition(car.GetSplinePosition() + splinePosition);
+            car.SetSplinePosition(car.GetSplinePosition() + splineStep);
             // The end flags clear once the car has moved off that end.
             if(car.GetSplinePosition() > 0)
             {

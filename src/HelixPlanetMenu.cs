@@ -281,9 +281,9 @@ public class HelixPlanetMenu : MonoBehaviour
 		}
 	}
 
-	private float GetSnapAngle(float InFloat, float InSnapAngle)
+	private float GetSnapAngle(float InAngle, float InSnapAngle)
 	{
-		return Mathf.Round(InFloat / InSnapAngle) * InSnapAngle;
+		return Mathf.Round(InAngle / InSnapAngle) * InSnapAngle;
 	}
 
 	/// <summary>
@@ -327,7 +327,7 @@ public class HelixPlanetMenu : MonoBehaviour
 	{
 		yield return new WaitForSeconds(0.25f);
 		// Resets start on the planet at slot -3.
-		SavedAngle = GetPlanetTargetAngle((int)-3);
+		SavedAngle = GetPlanetTargetAngle(-3);
 
 		SpiralIn();
 		CurrentTouchPhase = TouchPhaseEnum.ENDED;

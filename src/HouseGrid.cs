@@ -77,7 +77,7 @@ public class HouseGrid : MonoBehaviour
 		Puzzle ourPuzzle = FindObjectOfType<Puzzle>();
 		if(ourPuzzle != null)
 		{
-			foreach(TownNode House in ourPuzzle.GetTownNotes())
+			foreach(TownNode House in ourPuzzle.GetTownNodes())
 			{
 				HouseObjs newHouse = new HouseObjs();
 				newHouse.House = House;

@@ -75,16 +75,16 @@ public class LevelLoad : CoreLoad
         ImagePlaneTransitionManager ipm = SceneManager.Inst.GetComponent<ImagePlaneTransitionManager>();
         GameObject ForegroundImageObject = ipm.GetForegroundImages();
 
-        LevelManager LevelObject = LevelManager.Inst;
+        LevelManager Manager = LevelManager.Inst;
         // Stops any running win or pan-in tween so the pan-out does not fight it.
-        iTween.Stop(LevelObject.levelRoot);
+        iTween.Stop(Manager.levelRoot);
         // Clearing the tags keeps tag lookups from finding the outgoing level while the next one
         // loads.
-        LevelObject.tag = "Untagged";
-        LevelObject.world.tag = "Untagged";
+        Manager.tag = "Untagged";
+        Manager.world.tag = "Untagged";
 
         TweenOutLevelButton(_NextLevelButton);
-        TweenOutWorld(LevelObject.levelRoot);
+        TweenOutWorld(Manager.levelRoot);
         // The fade takes 0.75s, shorter than the 3.5s pan.
         FadeSun(0);
         TweenOutForegroundPlanes(ForegroundImageObject);
@@ -94,13 +94,13 @@ public class LevelLoad : CoreLoad
     {
         _NextLevelButton.GetComponent<NextLevelWorldButton>().StartWaitingTransition();
 
-        LevelManager LevelObject = LevelManager.Inst;
+        LevelManager Manager = LevelManager.Inst;
         System.Collections.Hashtable hash = new System.Collections.Hashtable();
         hash.Add("time", 3f);
         hash.Add("position", new Vector3(0f, -1f, -0.55f));
         hash.Add("easetype", iTween.EaseType.easeInOutSine);
 
-        iTween.MoveTo(LevelObject.levelRoot, hash);
+        iTween.MoveTo(Manager.levelRoot, hash);
     }
 
     public override void DestroyAction()

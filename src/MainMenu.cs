@@ -164,7 +164,7 @@ public class MainMenu : CoreLoad
             // keep running.
             while (CarController.AdvanceSpeed != TargetSpeed)
             {
-                CarController.AdvanceSpeed = Mathf.Lerp(CarController.AdvanceSpeed, TargetSpeed, Time.deltaTime * 1);
+                CarController.AdvanceSpeed = Mathf.Lerp(CarController.AdvanceSpeed, TargetSpeed, Time.deltaTime);
                 yield return new WaitForEndOfFrame();
             }
         }
@@ -223,8 +223,8 @@ public class MainMenu : CoreLoad
 
     public void SetColor(float f)
     {
-        SpriteRenderer SpriteRendere = (SpriteRenderer)Background.renderer;
-        SpriteRendere.color = new Color(1.0f, 1.0f, 1.0f, f);
+        SpriteRenderer BackgroundSprite = (SpriteRenderer)Background.renderer;
+        BackgroundSprite.color = new Color(1.0f, 1.0f, 1.0f, f);
     }
 
     void DestoryOnComplete()

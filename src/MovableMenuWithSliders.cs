@@ -54,11 +54,11 @@ public class MovableMenuWithSliders : MovableMenu
 		SFXOnBtn.normalSprite = DataManager.Inst.GetSFXVolume() != 0 ? SFXOnIcon : SFXOffIcon;
 	}
 	
-	protected void TweenScale(GameObject Obj, float YScale, float Speed)
+	protected void TweenScale(GameObject Obj, float YScale, float Duration)
 	{
 		// NormalScale is a shared field; only its y changes, so x and z stay at one.
 		NormalScale.y = YScale;
-		iTween.ScaleTo(Obj, NormalScale, Speed);
+		iTween.ScaleTo(Obj, NormalScale, Duration);
 	}
 	
 	public virtual void ToggleMusic()

@@ -57,7 +57,7 @@ public class NextLevelWorldButton : MonoBehaviour
     {
         RenderSettings.fog = true;
         RenderSettings.fogMode = FogMode.Linear;
-        RenderSettings.fogStartDistance = 20f;
+        RenderSettings.fogStartDistance = _defaultFogDistance;
         RenderSettings.fogEndDistance = 50f;
     }
 

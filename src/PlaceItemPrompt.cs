@@ -6,8 +6,7 @@ public class PlaceItemPrompt : Prompt
 
 	public override bool IsCompleted ()
 	{
-		bool ExpectedValue = true;
 		// Null holder counts as not done.
-		return itemHolder != null && itemHolder.HasItem() == ExpectedValue;
+		return itemHolder != null && itemHolder.HasItem();
 	}
 }

@@ -23,11 +23,11 @@ public class PlanetSelector : MonoBehaviour
 
     LevelSelectItem SavedLevel;
 
-    bool UnlockLevel;
+    bool bLevelUnlocked;
 
     LevelStateData StateData;
 
-    bool SelectedPlanet = false;
+    bool bPlanetSelected = false;
 
     public void PlanetSelected()
     {
@@ -70,7 +70,7 @@ public class PlanetSelector : MonoBehaviour
                         string Next = DataManager.Inst.GetProgressionNextLevelName();
                         // A level can be played if it is completed, is the next one in
                         // progression, or is the first level.
-                        UnlockLevel = DataManager.Inst.HasCompletedLevel(level.LevelFileName)
+                        bLevelUnlocked = DataManager.Inst.HasCompletedLevel(level.LevelFileName)
                                       || Next == level.LevelFileName || LevelIndex == 0;
                         PlanetMenu.SetLevelNameLabel(StateData.LevelDisplayName.ToUpper(),
                                                      WorldText + (LevelIndex + 1));
@@ -82,12 +82,12 @@ public class PlanetSelector : MonoBehaviour
                 {
                     // The first level keeps refreshing its UI while in range; other levels
                     // activate once, with the sound played only on entry.
-                    if (!SelectedPlanet || LevelIndex == 0)
+                    if (!bPlanetSelected || LevelIndex == 0)
                     {
-                        PlanetMenu.ActivateUI(UnlockLevel);
-                        if (!SelectedPlanet)
+                        PlanetMenu.ActivateUI(bLevelUnlocked);
+                        if (!bPlanetSelected)
                         {
-                            SelectedPlanet = true;
+                            bPlanetSelected = true;
                             PlaySelectSound();
                         }
                     }
@@ -97,7 +97,7 @@ public class PlanetSelector : MonoBehaviour
                     // Leaving the select range hides the play button and lets the next entry play
                     // the sound again.
                     PlanetMenu.HidePlayButton();
-                    SelectedPlanet = false;
+                    bPlanetSelected = false;
                 }
             }
         }

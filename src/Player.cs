@@ -619,19 +619,19 @@ public class Player : MonoBehaviour
     {
         if (CanMove())
         {
-            NavNode NodeToNaviteTo;
+            NavNode NodeToNavigateTo;
             
             if (Node != null)
             {
-                NodeToNaviteTo = Node;
+                NodeToNavigateTo = Node;
                 // Records the tap against the given node. CheckInteractionDistance later compares
                 // NodePathTraverser's LastClosestHitPoint with its LastDestinationNode.
-                NodePathTraverser.SetLastNodePoint(NodeToNaviteTo, TapPosition  );
+                NodePathTraverser.SetLastNodePoint(NodeToNavigateTo, TapPosition  );
             }
             else
-                NodeToNaviteTo = NodePathTraverser.GetClosestNodeByWorldPoint(TapPosition);
+                NodeToNavigateTo = NodePathTraverser.GetClosestNodeByWorldPoint(TapPosition);
 
-            bool Pathing = TryToMove(NodeToNaviteTo);
+            bool Pathing = TryToMove(NodeToNavigateTo);
             LevelManager.Inst.SpawnTapPing(TapPosition, Pathing);
 
             // If we tapped near an interactible object

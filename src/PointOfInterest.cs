@@ -10,16 +10,16 @@ public class PointOfInterest : MonoBehaviour
 	{
 		if(World != null)
 		{
-			Vector3 LocalPosition = transform.position;
+			Vector3 MarkerPosition = transform.position;
 			Vector3 WorldPosition = World.transform.position;
 
 			// Up points toward the camera, so the marker rolls to face the viewer while aiming at
 			// the world.
-			Vector3 Up = Camera.main.gameObject.transform.position - LocalPosition;
+			Vector3 Up = Camera.main.gameObject.transform.position - MarkerPosition;
 			transform.LookAt(WorldPosition, Up);
 			// Keeps the direction but snaps the radius. For example, a point 6 units out along x
 			// moves to 4.5 units out.
-			transform.position = ((LocalPosition - WorldPosition).normalized * DistanceFromWorld) + WorldPosition;
+			transform.position = ((MarkerPosition - WorldPosition).normalized * DistanceFromWorld) + WorldPosition;
 		}
 
 	}

@@ -70,7 +70,7 @@ public class Puzzle : MonoBehaviour
 		return openNodes;
 	}
 
-	public List<TownNode> GetTownNotes()
+	public List<TownNode> GetTownNodes()
 	{
 		return TownNodes;
 	}
@@ -91,18 +91,18 @@ public class Puzzle : MonoBehaviour
 			{
 				if (connectedNode != null)
 				{
-					Transform go = Instantiate(tempPathsPrefab) as Transform;
-					LineRenderer lineRenderer = go.GetComponent<LineRenderer>();
+					Transform tempPath = Instantiate(tempPathsPrefab) as Transform;
+					LineRenderer lineRenderer = tempPath.GetComponent<LineRenderer>();
 					lineRenderer.SetPosition(0, Vector3.up * 0.0f);
 					// The end point is put in the node's local space because the line is parented
 					// to the node.
 					Vector3 pos = node.transform.worldToLocalMatrix.MultiplyPoint(connectedNode.transform.position);
 					lineRenderer.SetPosition(1, pos);
-					go.parent = node.transform;
+					tempPath.parent = node.transform;
 					// Lifted slightly above the node so the line sits over the ground.
-					go.localPosition = new Vector3(0.0f, 0.03f, 0.0f);
-					go.localRotation = Quaternion.identity;
-					go.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+					tempPath.localPosition = new Vector3(0.0f, 0.03f, 0.0f);
+					tempPath.localRotation = Quaternion.identity;
+					tempPath.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 					tempPaths.Add(lineRenderer);
 				}
 			}

@@ -47,11 +47,11 @@ public class ShrinkAndDestroy : CleanUpTrigger
     
     private void instantiateGameObjects(List<GameObject> allGameObjects)
     {
-        int start_spawn_count = allGameObjects.Count;
+        int spawnCount = allGameObjects.Count;
         
-        if( start_spawn_count > 0)
+        if( spawnCount > 0)
         {
-            for ( int i = 0; i < start_spawn_count; ++i ) 
+            for ( int i = 0; i < spawnCount; ++i ) 
             {
                 GameObject spawnObject = allGameObjects[i];
                 GameObject spawnedObject = (Instantiate(spawnObject)) as GameObject;
@@ -86,11 +86,11 @@ public class ShrinkAndDestroy : CleanUpTrigger
     
     private void TriggerCleanUpOnSpawnedObjects(CleanUpTrigger[] before)
     {
-        CleanUpTrigger[] spawnedObjects = GetComponentsInChildren<CleanUpTrigger>();
-        for(int i = 0; i < spawnedObjects.Length; i++)
+        CleanUpTrigger[] after = GetComponentsInChildren<CleanUpTrigger>();
+        for(int i = 0; i < after.Length; i++)
         {
-            if(System.Array.IndexOf(before, spawnedObjects[i]) < 0)
-                spawnedObjects[i].TriggerCleanUp();
+            if(System.Array.IndexOf(before, after[i]) < 0)
+                after[i].TriggerCleanUp();
         }
     }
     

@@ -205,13 +205,13 @@ public class SolarSpear : ItemToCarry
 
     private void setChildEmission(bool active, GameObject obj)
     {
-        ParticleSystem testPartSys;
+        ParticleSystem partSys;
         ParticleSystem[] partSysArray = obj.GetComponentsInChildren<ParticleSystem>();
 
         for (int i = 0, count = partSysArray.Length; i < count; i++)
         {
-            testPartSys = partSysArray[i];
-            testPartSys.enableEmission = active;
+            partSys = partSysArray[i];
+            partSys.enableEmission = active;
         }
     }
 

@@ -170,7 +170,7 @@ public class SplineFollowingMovement : MonoBehaviour
     protected float CalculateSplinePosition (Vector3 Position)
     {
         float TSpline = SplinePath.GetClosestPointParam(Position, SPLINE_CALC_ITERATIONS, MIN_SPLINE_PARAM, MAX_SPLINE_PARAM, SPLINE_STEP);
-        return Mathf.Clamp(TSpline, 0, 1);
+        return Mathf.Clamp(TSpline, MIN_SPLINE_PARAM, MAX_SPLINE_PARAM);
     }
 	
     protected Vector3 GetPositionOnSpline (float SplinePosition)

@@ -51,13 +51,13 @@ public class UserTapPing : MonoBehaviour
 	private void SetParticleTint(GameObject Go, Color ParticleColor)
 	{
 		// Particles can potentially have multiple children with a particle system
-		ParticleSystem[] ParticleRenderers = Go.GetComponentsInChildren<ParticleSystem>();
+		ParticleSystem[] ParticleSystems = Go.GetComponentsInChildren<ParticleSystem>();
 		
-		for (int i = 0; i < ParticleRenderers.Length; ++i)
+		for (int i = 0; i < ParticleSystems.Length; ++i)
 		{
 			// Only shaders with a _TintColor property pick this up. Accessing .material tints this
 			// instance's material.
-			ParticleRenderers[i].renderer.material.SetColor("_TintColor", ParticleColor);
+			ParticleSystems[i].renderer.material.SetColor("_TintColor", ParticleColor);
 		}
 	}
 

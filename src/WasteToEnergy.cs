@@ -117,12 +117,12 @@ public class WasteToEnergy : ItemToCarry
 
     private bool IsOnPowerNode()
     {
-        WasteToEnergyHolder waste = transform.parent.GetComponentInParent<WasteToEnergyHolder>();
+        WasteToEnergyHolder holder = transform.parent.GetComponentInParent<WasteToEnergyHolder>();
 
-        if (waste != null)
+        if (holder != null)
         {
             // The PowerSource is looked up on the holder object itself, not on the item.
-            return waste.GetComponent<PowerSource>() != null;
+            return holder.GetComponent<PowerSource>() != null;
         }
 
         return false;

@@ -27,16 +27,16 @@ public class WasteToEnergyHolder : ItemHolder
 
         // The base call can overwrite Item with the pellet, so the plant reference is restored
         // afterwards.
-        ItemToCarry temp = Item;
+        ItemToCarry plant = Item;
         base.StartItemInteract( PlayerInst );
 
         // The deposit starts only when the base interaction took the pellet for placement.
         if ( _wasteItem != null && Item == _wasteItem )
         {
-            WasteToEnergy wasterToEnergyItem = temp.GetComponent<WasteToEnergy>();
-            wasterToEnergyItem.WasteAddedStarted();
+            WasteToEnergy wasteToEnergy = plant.GetComponent<WasteToEnergy>();
+            wasteToEnergy.WasteAddedStarted();
         }
-        Item = temp;
+        Item = plant;
 
         // Cleared so that HasItem outside an interaction reports the real state.
         _wasteItem = null;
@@ -48,8 +48,8 @@ public class WasteToEnergyHolder : ItemHolder
     {
         if ( InItem.GetItemType() == ItemToCarry.ItemType.Waste )
         {
-            WastePellet _waste = InItem as WastePellet;
-            _waste.WasteDeposited();
+            WastePellet pellet = InItem as WastePellet;
+            pellet.WasteDeposited();
 
 
             // Resets the accepted type after a deposit, because HasItem switched it to Waste.
@@ -94,10 +94,10 @@ public class WasteToEnergyHolder : ItemHolder
 
     private WastePellet GetWastePelletFromPlayer( Player player )
     {
-        Transform temp = player.GetAttachementBone( ItemToCarry.AttachmentBones.RightHand );
+        Transform rightHand = player.GetAttachementBone( ItemToCarry.AttachmentBones.RightHand );
 
         // Only a pellet in the right hand is found.
-        return temp.GetComponentInChildren<WastePellet>();
+        return rightHand.GetComponentInChildren<WastePellet>();
     }
 
 }

@@ -95,7 +95,7 @@ public class WaterTreatmentPlantPowerSource : PowerSource
 	{
 		// The colours are always read from the start and end materials, never the clone, so each
 		// step lerps from a fixed base and does not build on earlier steps.
-		Color endColor = Color.Lerp(materialTransition.startMaterial.GetColor(propertyName), materialTransition.endMaterial.GetColor(propertyName), t);
-		materialTransition.GetStartMaterialClone().SetColor(propertyName, endColor);
+		Color lerpedColor = Color.Lerp(materialTransition.startMaterial.GetColor(propertyName), materialTransition.endMaterial.GetColor(propertyName), t);
+		materialTransition.GetStartMaterialClone().SetColor(propertyName, lerpedColor);
 	}
 }

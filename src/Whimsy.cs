@@ -104,11 +104,11 @@ public class Whimsy : MonoBehaviour {
 		
 		// Chained targets get WhimsyTrigger with no name, so any WhimsyTrigger entry on them
 		// qualifies. Their own cooldown and chance still apply.
-		foreach(var Whimsy in WhimsyParam.OtherWhimsyToTrigger)
+		foreach(var OtherWhimsy in WhimsyParam.OtherWhimsyToTrigger)
 		{
-            if (Whimsy != null)
+            if (OtherWhimsy != null)
             {
-                Whimsy.TriggerWhimsy(WhimsyParameters.WhimsyEventType.WhimsyTrigger);
+                OtherWhimsy.TriggerWhimsy(WhimsyParameters.WhimsyEventType.WhimsyTrigger);
             }
 		}
 		
