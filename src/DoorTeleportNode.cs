@@ -17,7 +17,7 @@ public class DoorTeleportNode : NavNode
     public bool useTransitionTweens = true;
     public float transitionDelay = 1.0f;
 
-    private float _transitionDurations = 2f;
+    private float _transitionDuration = 2f;
 
     /// <summary>
     /// _player is set before anything else because enter and the tween callbacks use it.
@@ -79,7 +79,7 @@ public class DoorTeleportNode : NavNode
     void transition(float yTarget, string callback, iTween.EaseType ease)
     {
         Hashtable hash = new Hashtable();
-        hash.Add("time", _transitionDurations);
+        hash.Add("time", _transitionDuration);
         hash.Add("y", yTarget);
         hash.Add("delay", transitionDelay);
         hash.Add("EaseType", ease);

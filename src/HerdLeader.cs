@@ -30,7 +30,7 @@ public class HerdLeader : MonoBehaviour
 
         // Followers read this to stay at the leader's height on the sphere.
         DistFromWorldCenter = (transform.position - World.position).magnitude;
-        Vector3 DistFromLeaderToHerdMember;
+        Vector3 Separation;
         // O(n²) over members each frame; each close pair is seen from both sides.
         for (int HerdIndex = 0; HerdIndex < HerdMembers.Length; HerdIndex++)
         {
@@ -39,8 +39,8 @@ public class HerdLeader : MonoBehaviour
             {
                 if (HerdIndex != i)
                 {
-                    DistFromLeaderToHerdMember = HerdMembers[i].transform.position - HerdMembers[HerdIndex].transform.position;
-                    if (DistFromLeaderToHerdMember.sqrMagnitude < MinDistBetweenHerdMembers * MinDistBetweenHerdMembers)
+                    Separation = HerdMembers[i].transform.position - HerdMembers[HerdIndex].transform.position;
+                    if (Separation.sqrMagnitude < MinDistBetweenHerdMembers * MinDistBetweenHerdMembers)
                     {
                         Tooclose = true;
                         HerdMembers[HerdIndex].PickOffsetFromLeader();
@@ -52,8 +52,8 @@ public class HerdLeader : MonoBehaviour
             }
 
             // Also keeps members off the leader itself.
-            DistFromLeaderToHerdMember = transform.position - HerdMembers[HerdIndex].transform.position;
-            if (DistFromLeaderToHerdMember.sqrMagnitude < MinDistBetweenHerdMembers * MinDistBetweenHerdMembers)
+            Separation = transform.position - HerdMembers[HerdIndex].transform.position;
+            if (Separation.sqrMagnitude < MinDistBetweenHerdMembers * MinDistBetweenHerdMembers)
             {
                 Tooclose = true;
                 HerdMembers[HerdIndex].PickOffsetFromLeader();

@@ -32,14 +32,14 @@ public class SlideShowElement
 			
 			OriginalScale = Image.transform.localScale;
 			
-			Hashtable targets = GetTweenProps();
-			targets.Add("position", Vector3.up*200f);
-			targets.Add("islocal", true);
-			iTween.MoveTo(Image, targets);
+			Hashtable moveProps = GetTweenProps();
+			moveProps.Add("position", Vector3.up*200f);
+			moveProps.Add("islocal", true);
+			iTween.MoveTo(Image, moveProps);
 			
-			Hashtable target2 = GetTweenProps();
-			target2.Add("scale",Image.transform.localScale*screenRatio);
-			iTween.ScaleTo(Image, target2);
+			Hashtable scaleProps = GetTweenProps();
+			scaleProps.Add("scale",Image.transform.localScale*screenRatio);
+			iTween.ScaleTo(Image, scaleProps);
 		}
 
 	}
